@@ -50,6 +50,9 @@ public sealed partial class DisplayEngine : IDisplayController, IDisposable
 
     public int DiscoveryPort { get; set; } = DefaultDiscoveryPort;
 
+    /// <summary>Where the announcements go; null sends them to the broadcast addresses.</summary>
+    public IPAddress? DiscoveryAddress { get; set; }
+
     public DisplayEngine(IMessageLog? log = null)
     {
         _log = log ?? NullMessageLog.Instance;
@@ -234,10 +237,10 @@ public sealed partial class DisplayEngine : IDisplayController, IDisposable
 
         // What is on the screen is remembered, so a viewer that connects later
         // gets the same picture.
-        if (command.Kind is DisplayCommandKind.Show or DisplayCommandKind.Image or DisplayCommandKind.Blank)
+        if (command.Kind is DisplayCommandKind.Page or DisplayCommandKind.Image or DisplayCommandKind.Black)
             _visual[device.Key] = json;
         // A video is not replayed to viewers that connect later.
-        else if (command.Kind == DisplayCommandKind.Play)
+        else if (command.Kind == DisplayCommandKind.Video)
             _visual.TryRemove(device.Key, out _);
 
         var delivered = 0;
@@ -300,8 +303,8 @@ public sealed partial class DisplayEngine : IDisplayController, IDisposable
 
     private static string? BuildMessage(DisplayDevice device, DisplayCommand c) => c.Kind switch
     {
-        DisplayCommandKind.Show => Json(w => { w.WriteString("type", "show"); WriteUrl(w, "url", PageUrl(device, c.File)); }),
-        DisplayCommandKind.Play => Json(w =>
+        DisplayCommandKind.Page => Json(w => { w.WriteString("type", "show"); WriteUrl(w, "url", PageUrl(device, c.File)); }),
+        DisplayCommandKind.Video => Json(w =>
         {
             w.WriteString("type", "play");
             w.WriteString("url", MediaUrl(device, c.File));
@@ -311,7 +314,7 @@ public sealed partial class DisplayEngine : IDisplayController, IDisposable
             w.WriteBoolean("muted", c.Muted);
         }),
         DisplayCommandKind.Image => Json(w => { w.WriteString("type", "image"); w.WriteString("url", MediaUrl(device, c.File)); }),
-        DisplayCommandKind.Blank => Json(w => w.WriteString("type", "blank")),
+        DisplayCommandKind.Black => Json(w => w.WriteString("type", "blank")),
         DisplayCommandKind.Sound => Json(w =>
         {
             w.WriteString("type", "sound");
@@ -761,6 +764,7 @@ public sealed partial class DisplayEngine : IDisplayController, IDisposable
 
         var port = Port;
         var target = DiscoveryPort;
+        var address = DiscoveryAddress;
         _ = Task.Run(async () =>
         {
             using var udp = new UdpClient(AddressFamily.InterNetwork) { EnableBroadcast = true };
@@ -772,11 +776,11 @@ public sealed partial class DisplayEngine : IDisplayController, IDisposable
             {
                 // The addresses are read anew each round: network adapters come
                 // and go while the server runs.
-                foreach (var address in BroadcastAddresses())
+                foreach (var to in address is null ? BroadcastAddresses() : [address])
                 {
                     // An address that cannot be reached is skipped; the other addresses still get
                     // the announcement.
-                    try { await udp.SendAsync(ping, new IPEndPoint(address, target), ct); }
+                    try { await udp.SendAsync(ping, new IPEndPoint(to, target), ct); }
                     catch (OperationCanceledException) { return; }
                     catch (SocketException) { /* not reachable - next address */ }
                     catch (ObjectDisposedException) { return; }

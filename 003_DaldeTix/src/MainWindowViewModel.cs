@@ -6,6 +6,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using DaldeTix.Pages;
+using DaldeTix.ViewModels;
 using DaldeTix.Services;
 
 namespace DaldeTix;

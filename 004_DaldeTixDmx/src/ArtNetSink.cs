@@ -19,6 +19,7 @@ public sealed class ArtNetSink : IDmxSink
     private readonly IPEndPoint _ziel;
     private readonly int _universum;
     private readonly UdpClient? _hoerer;
+    private readonly bool _rundruf;
     private byte _folge;
 
     // 18 bytes of header around the 512 levels the node expects.
@@ -45,13 +46,19 @@ public sealed class ArtNetSink : IDmxSink
     /// </param>
     public ArtNetSink(string address, int universe, string? networkInterface = null)
     {
-        if (!IPAddress.TryParse((address ?? "").Trim(), out var ip))
+        // Empty broadcasts, as the settings promise.
+        var text = (address ?? "").Trim();
+        IPAddress? ip = IPAddress.Broadcast;
+        if (text.Length > 0 && !IPAddress.TryParse(text, out ip))
             throw new ArgumentException($"\"{address}\" is not an IP address.");
-        _ziel = new IPEndPoint(ip, Port);
+        _ziel = new IPEndPoint(ip!, Port);
+        // A broadcast (everything, or a subnet's .255) is answered by the nodes from their own addresses.
+        _rundruf = ip!.GetAddressBytes()[^1] == 255;
         // Out-of-range universes are clamped, not rejected; 40000 becomes 32767.
         _universum = Math.Clamp(universe, 0, 32767);
         // Opened before the listener, so a failed listener still leaves a working sender.
         _udp = Netzwerk.Oeffnen(networkInterface);
+        _udp.EnableBroadcast = _rundruf;
 
         // "Art-Net\0", opcode 0x5000 (little endian), protocol version 14.
         Encoding.ASCII.GetBytes("Art-Net\0").CopyTo(_paket, 0);
@@ -112,9 +119,9 @@ public sealed class ArtNetSink : IDmxSink
         while (_hoerer.Available > 0)
         {
             IPEndPoint? von = null;
-            // Only an ArtPollReply from the configured node's address counts; other nodes sharing
-            // the port are ignored.
-            if (IstAntwort(_hoerer.Receive(ref von)) && von != null && von.Address.Equals(_ziel.Address))
+            // Only an ArtPollReply from the configured node's address counts, or from any node when
+            // broadcasting; other nodes sharing the port are ignored.
+            if (IstAntwort(_hoerer.Receive(ref von)) && von != null && (_rundruf || von.Address.Equals(_ziel.Address)))
                 _letzteAntwort = jetzt;
         }
 

@@ -231,15 +231,15 @@ public sealed class ShellyEngine : IShellyController, IDisposable
                 ShellyCommandKind.Color => new ShellyState(true),
                 // Switched on now, off again in so many seconds, but for at
                 // least a tenth of a second.
-                ShellyCommandKind.Timer => new ShellyState(true, TimerSeconds: Math.Max(0.1, command.Seconds)),
+                ShellyCommandKind.OnFor => new ShellyState(true, TimerSeconds: Math.Max(0.1, command.Seconds)),
                 _ => new ShellyState(true),
             };
 
             var wunsch = Wuenschen(zustand, ausgang.Key, soll);
-            // Any command other than Timer clears a pending switch-off, so a later On is not cut
-            // short by an earlier timer. Timer 5 s at t=0 gives AusUm t+5 s, and 0 s is raised to
+            // Any command other than OnFor clears a pending switch-off, so a later On is not cut
+            // short by an earlier timer. OnFor 5 s at t=0 gives AusUm t+5 s, and 0 s is raised to
             // 0.1 s.
-            wunsch.AusUm = command.Kind == ShellyCommandKind.Timer
+            wunsch.AusUm = command.Kind == ShellyCommandKind.OnFor
                 ? Uhr() + TimeSpan.FromSeconds(soll.TimerSeconds)
                 : null;
         }

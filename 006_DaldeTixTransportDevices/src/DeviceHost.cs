@@ -534,13 +534,14 @@ public sealed class DeviceHost : IAsyncDisposable
             MasterDisconnected?.Invoke(this, connection);
         };
 
-        // The greeting and state are sent before receiving starts and before MasterConnected
-        // fires. The device therefore holds its full state before anyone else talks to it.
+        // The greeting and state are sent before MasterConnected fires. The device therefore
+        // holds its full state before anyone else talks to it. Receiving starts only after the
+        // MasterConnected handlers have subscribed, so the master's first report is not lost.
         await GreetAsync(connection, assignment);
-        connection.StartReceiving();
 
         _log.Write($"Geraet {serial} verbunden ({DeviceTypes.DisplayName(master.Type)}, {remote})");
         MasterConnected?.Invoke(this, connection);
+        connection.StartReceiving();
         return true;
     }
 

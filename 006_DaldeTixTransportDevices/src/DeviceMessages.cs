@@ -24,13 +24,13 @@ public static class DeviceMessages
                     (c, input) => c.LinkedInput = new DigitalMasterConfig.Types.DigitalMasterConfigChannel.Types.LinkedInput
                     {
                         Normally = input.NormallyOpen ? DigitalMasterConfig.Types.DigitalMasterConfigChannel.Types.LinkedInput.Types.Normally.Open
-                            : DigitalMasterConfig.Types.DigitalMasterConfigChannel.Types.LinkedInput.Types.Normally.Close,
+                            : DigitalMasterConfig.Types.DigitalMasterConfigChannel.Types.LinkedInput.Types.Normally.Closed,
                         Debounce = input.DebounceMs
                     },
                     (c, input) => c.Input = new DigitalMasterConfig.Types.DigitalMasterConfigChannel.Types.Input
                     {
                         Normally = input.NormallyOpen ? DigitalMasterConfig.Types.DigitalMasterConfigChannel.Types.Input.Types.Normally.Open
-                            : DigitalMasterConfig.Types.DigitalMasterConfigChannel.Types.Input.Types.Normally.Close,
+                            : DigitalMasterConfig.Types.DigitalMasterConfigChannel.Types.Input.Types.Normally.Closed,
                         Debounce = input.DebounceMs
                     },
                     c => c.Output = new DigitalMasterConfig.Types.DigitalMasterConfigChannel.Types.Output(),
@@ -114,7 +114,7 @@ public static class DeviceMessages
                             ch.LowThreshold = i.LowThreshold;
                             ch.HighThreshold = i.HighThreshold;
                             ch.DebounceThresholds = i.DebounceMs;
-                            ch.TriggerType = i.NormallyLow ? SensorMasterConfig.Types.SensorMasterConfigChannel.Types.TriggerType.Close : SensorMasterConfig.Types.SensorMasterConfigChannel.Types.TriggerType.Open;
+                            ch.TriggerType = i.NormallyLow ? SensorMasterConfig.Types.SensorMasterConfigChannel.Types.TriggerType.TriggerHigh : SensorMasterConfig.Types.SensorMasterConfigChannel.Types.TriggerType.TriggerLow;
                             // This is the same firmware-below-2 flag as for RFID. The multi
                             // board's sensor channels further down never set it, whatever
                             // firmwareMajor is.
@@ -136,7 +136,7 @@ public static class DeviceMessages
                     // Only a ServoRole enables a servo port. Other role kinds on this board leave
                     // it disabled, with voltage, speed type and easing unset.
                     var ch = new ServoMasterConfig.Types.ServoMasterConfigChannel { Port = (uint)port, Enabled = ports.GetValueOrDefault(port) is ServoRole };
-                    if (ports.GetValueOrDefault(port) is ServoRole servo) { ch.OutputVoltage = servo.Voltage; ch.SpeedType = servo.ConstantTime ? ServoMasterConfig.Types.ServoMasterConfigChannel.Types.SpeedType.Time : ServoMasterConfig.Types.ServoMasterConfigChannel.Types.SpeedType.Velocity; ch.Easing = servo.Easing; }
+                    if (ports.GetValueOrDefault(port) is ServoRole servo) { ch.OutputVoltage = servo.Voltage; ch.SpeedType = servo.ConstantTime ? ServoMasterConfig.Types.ServoMasterConfigChannel.Types.SpeedType.ConstantMovement : ServoMasterConfig.Types.ServoMasterConfigChannel.Types.SpeedType.ConstantRotation; ch.Easing = servo.Easing; }
                     m.Channels.Add(ch);
                 }
                 return new FromHostMessage { ServoMasterConfig = m };
@@ -156,7 +156,7 @@ public static class DeviceMessages
                             ch.LowThreshold = i.LowThreshold;
                             ch.HighThreshold = i.HighThreshold;
                             ch.DebounceThresholds = i.DebounceMs;
-                            ch.TriggerType = i.NormallyLow ? MultiMasterConfig.Types.MultiMasterSensorConfigChannel.Types.TriggerType.Close : MultiMasterConfig.Types.MultiMasterSensorConfigChannel.Types.TriggerType.Open;
+                            ch.TriggerType = i.NormallyLow ? MultiMasterConfig.Types.MultiMasterSensorConfigChannel.Types.TriggerType.TriggerHigh : MultiMasterConfig.Types.MultiMasterSensorConfigChannel.Types.TriggerType.TriggerLow;
                             break;
                         case DigitalOutputRole:
                             ch.ChannelType = MultiMasterConfig.Types.MultiMasterSensorConfigChannel.Types.ChannelType.Output;
@@ -169,13 +169,13 @@ public static class DeviceMessages
                     (c, input) => c.LinkedInput = new MultiMasterConfig.Types.MultiMasterDigitalConfigChannel.Types.LinkedInput
                     {
                         Normally = input.NormallyOpen ? MultiMasterConfig.Types.MultiMasterDigitalConfigChannel.Types.LinkedInput.Types.Normally.Open
-                            : MultiMasterConfig.Types.MultiMasterDigitalConfigChannel.Types.LinkedInput.Types.Normally.Close,
+                            : MultiMasterConfig.Types.MultiMasterDigitalConfigChannel.Types.LinkedInput.Types.Normally.Closed,
                         Debounce = input.DebounceMs
                     },
                     (c, input) => c.Input = new MultiMasterConfig.Types.MultiMasterDigitalConfigChannel.Types.Input
                     {
                         Normally = input.NormallyOpen ? MultiMasterConfig.Types.MultiMasterDigitalConfigChannel.Types.Input.Types.Normally.Open
-                            : MultiMasterConfig.Types.MultiMasterDigitalConfigChannel.Types.Input.Types.Normally.Close,
+                            : MultiMasterConfig.Types.MultiMasterDigitalConfigChannel.Types.Input.Types.Normally.Closed,
                         Debounce = input.DebounceMs
                     },
                     c => c.Output = new MultiMasterConfig.Types.MultiMasterDigitalConfigChannel.Types.Output(),
@@ -331,8 +331,8 @@ public static class DeviceMessages
                 Port = (uint)port,
                 Enabled = forward is not null || !freewheelWhenOff,
                 Direction = forward == false
-                    ? MotorMasterUpdate.Types.MotorMasterPortUpdate.Types.MotorDirection.Backward
-                    : MotorMasterUpdate.Types.MotorMasterPortUpdate.Types.MotorDirection.Forwards,
+                    ? MotorMasterUpdate.Types.MotorMasterPortUpdate.Types.MotorDirection.Reverse
+                    : MotorMasterUpdate.Types.MotorMasterPortUpdate.Types.MotorDirection.Forward,
                 Speed = forward is null ? 0f : Math.Clamp(speed, 0f, 1f)
             } }
         }

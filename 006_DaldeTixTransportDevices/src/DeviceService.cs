@@ -20,7 +20,7 @@ public sealed class DeviceService : IOutputController, IAsyncDisposable
     /// <summary>
     /// How long after a (re)connect the ports report on their own. The firmware pushes its
     /// initial state during connect; a first report within this window is that push, and
-    /// <see cref="ChannelInput.IsFollowUp"/> may be set.
+    /// <see cref="ChannelInput.IsInitial"/> may be set.
     /// </summary>
     internal static readonly TimeSpan InitialReportWindow = TimeSpan.FromSeconds(2);
 
@@ -201,10 +201,10 @@ public sealed class DeviceService : IOutputController, IAsyncDisposable
     }
 
     /// <summary>Whether the device has one port that can take that kind at all.</summary>
-    public bool Fits(string deviceId, ChannelKind kind)
+    public bool Fits(string? deviceId, ChannelKind kind)
     {
         lock (_gate)
-            return _devices.TryGetValue(deviceId, out var device)
+            return _devices.TryGetValue(deviceId ?? "", out var device)
                    && device.Ports.Any(p => DeviceSettings.KindsFor(device.Type, p).Contains(kind));
     }
 
@@ -232,10 +232,10 @@ public sealed class DeviceService : IOutputController, IAsyncDisposable
     }
 
     /// <summary>The settings of one device, or null.</summary>
-    public DeviceSettings? Find(string id)
+    public DeviceSettings? Find(string? id)
     {
         lock (_gate)
-            return _devices.GetValueOrDefault(id)?.Clone();
+            return _devices.GetValueOrDefault(id ?? "")?.Clone();
     }
 
     /// <summary>Names that make sense to patch an input channel to ("btn.foyer" …), in name order.</summary>
@@ -714,12 +714,12 @@ public sealed class DeviceService : IOutputController, IAsyncDisposable
         }
     }
 
-    /// <inheritdoc cref="DeviceHost.SetPortAsync"/>
+    /// <inheritdoc cref="DeviceHost.SetOutputAsync"/>
     public async Task SetPortAsync(string serial, int port, bool value)
     {
         try
         {
-            await Host.SetPortAsync(serial, port, value);
+            await Host.SetOutputAsync(serial, port, value);
         }
         catch (Exception ex) when (ex is InvalidOperationException or ArgumentException
                                       or System.Net.WebSockets.WebSocketException or IOException)
@@ -823,7 +823,7 @@ public sealed class DeviceService : IOutputController, IAsyncDisposable
         // The input is flagged as a follow-up only for the initial push when the port had no
         // stored state or reported the same value as before. A push that differs from the stored
         // value counts as a real change made while the box was away. Example: the port was held
-        // true, the box reconnects and pushes false, so the event carries IsFollowUp = false.
+        // true, the box reconnects and pushes false, so the event carries IsInitial = false.
         InputChanged?.Invoke(this, new ChannelInput(name, value, followUp && (previous == null || previous == value)));
     }
 

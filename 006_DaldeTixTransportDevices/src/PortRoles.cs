@@ -5,6 +5,25 @@ namespace DaldeTix.Transport.Devices;
 //
 
 /// <summary>
+/// What a port of a master does - the base of every role the host configures.
+/// </summary>
+public abstract record PortRole;
+
+/// <summary>
+/// A digital input with its idle contact and debounce time. A linked input takes the
+/// following port as well.
+/// </summary>
+public sealed record DigitalInputRole(
+    bool NormallyOpen = true,
+    uint DebounceMs = 0,
+    bool Linked = false) : PortRole;
+
+/// <summary>
+/// A switched digital output (relay, transistor).
+/// </summary>
+public sealed record DigitalOutputRole : PortRole;
+
+/// <summary>
 /// Generic input pin with a low and a high threshold, an optional debounce time
 /// and the pin's idle level.
 /// </summary>

@@ -44,6 +44,8 @@ public static class ChapterRenamer
                 {
                     case StartChapterAction start when Matches(start.ChapterName):
                         start.ChapterName = newName; count++; break;
+                    case StopChapterAction stop when Matches(stop.ChapterName):
+                        stop.ChapterName = newName; count++; break;
                     case RunRuleAction run when Matches(run.ChapterName):
                         run.ChapterName = newName; count++; break;
                     // The condition and both branches are searched, so nested references are

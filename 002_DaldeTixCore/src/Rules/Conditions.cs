@@ -2,10 +2,6 @@ using System.ComponentModel;
 
 namespace DaldeTix.Core.Rules;
 
-/// <summary>Comparison operators for numeric and variable conditions.</summary>
-public enum Comparison
-{ Equals, NotEquals, Greater, GreaterOrEqual, Less, LessOrEqual }
-
 /// <summary>
 /// Kind returns the subclass's KindName constant, which tells the condition kinds apart.
 /// </summary>

@@ -124,7 +124,7 @@ public sealed class GameState
 
 
     /// <summary>Raised only when an output's value actually changes (the UI listens to this).</summary>
-    public event Action<string>? OutputChanged;
+    public event Action<string?>? OutputChanged;
 
     public Game.OutputMap OutputSettings { get; } = new();
 
@@ -141,7 +141,7 @@ public sealed class GameState
         _levels.Clear();
         // After everything is cleared, listeners get a null channel instead of one event per
         // output.
-        OutputChanged?.Invoke(null!);
+        OutputChanged?.Invoke(null);
         _markers.Clear();
         // IsResetting and inputs are left as they are.
         Variables.ResetToDefaults();
@@ -153,103 +153,4 @@ public sealed class GameState
     }
 
     public GameTimer Timer { get; } = new();
-}
-
-/// <summary>The story timer.</summary>
-public sealed class GameTimer
-{
-    /// <summary>How long the story runs for / counts back from.</summary>
-    public TimeSpan Duration { get; set; } = TimeSpan.FromMinutes(60);
-    /// <summary>Counts down to zero when true; counts up from zero when false.</summary>
-    public bool CountsDown { get; set; } = true;
-    /// <summary>Lets a countdown run below zero without stopping.</summary>
-    public bool AllowNegative { get; set; } = false;
-    /// <summary>Lets a count-up pass the duration without stopping.</summary>
-    public bool AllowAboveDuration { get; set; } = false;
-    /// <summary>Returns whether the clock may keep running past zero / the end.</summary>
-    public bool RunsPastEnd
-    {
-        // The flag that matters depends on the direction the clock counts.
-        get => CountsDown ? AllowNegative : AllowAboveDuration;
-        // Setting both keeps Clamp and Advance in agreement whichever direction is chosen later.
-        set { AllowNegative = value; AllowAboveDuration = value; }
-    }
-    /// <summary>True when the story clock starts when the game is started.</summary>
-    public bool StartWithGame { get; set; } = true;
-    public bool IsRunning { get; private set; }
-
-    private TimeSpan _elapsed;
-    public TimeSpan Elapsed
-    {
-        get => _elapsed;
-        private set => _elapsed = value;
-    }
-    public TimeSpan Remaining => Duration - _elapsed;
-
-    /// <summary>What the clock reads right now: counts from zero, or down from Duration.</summary>
-    public TimeSpan Display => CountsDown ? Remaining : Elapsed;
-
-    /// <summary>
-    /// The sign is added by hand because Duration() drops it, and hours are not capped at 24: -90 s
-    /// shows "-00:01:30".
-    /// </summary>
-    static string Format(TimeSpan t) { var neg = t < TimeSpan.Zero ? "-" : ""; t = t.Duration(); return $"{neg}{(int)t.TotalHours:00}:{t.Minutes:00}:{t.Seconds:00}"; }
-    public string DisplayText => Format(Display);
-
-    /// <summary>The opposite clock: elapsed alongside remaining, or remaining alongside elapsed.</summary>
-    public TimeSpan OppositeDisplay => CountsDown ? Elapsed : Remaining;
-    public string OppositeDisplayText => Format(OppositeDisplay);
-
-    public void Start() => IsRunning = true;
-    public void Stop() => IsRunning = false;
-
-    /// <summary>Sets the remaining time without stopping the clock.</summary>
-    public void SetRemaining(TimeSpan remaining) => SetElapsed(Duration - remaining);
-
-    /// <summary>
-    /// Every change to the elapsed time passes through Clamp.
-    /// </summary>
-    public void SetElapsed(TimeSpan elapsed) => _elapsed = Clamp(elapsed);
-
-    /// <summary>Add to the time remaining without stopping the clock (negative for less).</summary>
-    public void AddTime(TimeSpan amount) => SetElapsed(_elapsed - amount);
-
-    /// <summary>Shift the visible clock - Display - by an amount. positive = more time up.</summary>
-    public void ShiftDisplay(TimeSpan amount) => AddTime(CountsDown ? amount : -amount);
-
-    /// <summary>Back to zero and stopped.</summary>
-    public void Reset()
-    {
-        IsRunning = false;
-        // Duration and the counting flags are kept.
-        _elapsed = TimeSpan.Zero;
-    }
-
-    /// <summary>Called each tick with the elapsed real time. Returns true if the displayed time changed.</summary>
-    public bool Advance(TimeSpan delta)
-    {
-        if (!IsRunning || delta <= TimeSpan.Zero) return false;
-        // Whole seconds are compared, so several short ticks inside one second report no change.
-        // Truncation goes toward zero, so -0.9 s and 0.9 s both read as 0.
-        long before = (long)Display.TotalSeconds;
-        SetElapsed(_elapsed + delta);
-        long after = (long)Display.TotalSeconds;
-        // Once Clamp holds elapsed at Duration, the clock stops here rather than sitting at zero.
-        if (CountsDown && !AllowNegative && Remaining <= TimeSpan.Zero) IsRunning = false;
-        else if (!CountsDown && !AllowAboveDuration && _elapsed >= Duration) IsRunning = false;
-        return before != after;
-    }
-
-    /// <summary>True once the clock has reached the relevant end of its range.</summary>
-    public bool HasFinished => CountsDown ? Remaining <= TimeSpan.Zero : _elapsed >= Duration;
-
-    private TimeSpan Clamp(TimeSpan elapsed)
-    {
-        // Elapsed never goes below zero.
-        if (elapsed < TimeSpan.Zero) elapsed = TimeSpan.Zero;
-        // Example: with a Duration of 60 minutes and neither allowance set, SetRemaining(-5 min)
-        // stores 60 minutes elapsed, not 65.
-        if (!AllowAboveDuration && !AllowNegative && elapsed > Duration) elapsed = Duration;
-        return elapsed;
-    }
 }

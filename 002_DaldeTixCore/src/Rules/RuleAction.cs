@@ -1,6 +1,3 @@
-using DaldeTix.Core.Logging;
-using DaldeTix.Core.State;
-
 namespace DaldeTix.Core.Rules;
 
 /// <summary>One step of a rule - one action.</summary>

@@ -1,10 +1,3 @@
-using DaldeTix.Core.Audio;
-using DaldeTix.Core.Dmx;
-using DaldeTix.Core.Display;
-using DaldeTix.Core.Logging;
-using DaldeTix.Core.Shelly;
-using DaldeTix.Core.State;
-
 namespace DaldeTix.Core.Rules;
 
 /// <summary>The context a rule action runs in.</summary>

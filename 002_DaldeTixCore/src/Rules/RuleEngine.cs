@@ -1,8 +1,5 @@
 using System.Runtime.CompilerServices;
-using DaldeTix.Core.Dmx;
 using DaldeTix.Core.Game;
-using DaldeTix.Core.Shelly;
-using DaldeTix.Core.Sound;
 
 namespace DaldeTix.Core.Rules;
 
@@ -43,6 +40,9 @@ public sealed class RuleEngine
     /// The Shelly relays - the Null controller until the host sets a real one.
     /// </summary>
     public IShellyController Shelly { get; set; } = NullShellyController.Instance;
+
+    /// <summary>The displays - the Null controller until the host sets a real one.</summary>
+    public IDisplayController Display { get; set; } = NullDisplayController.Instance;
 
     public RuleEngine(IAudioPlayer audio, IOutputController outputs, IMessageLog? log = null)
     {
@@ -125,7 +125,7 @@ public sealed class RuleEngine
 
         // The context is built only when something matches; nested raises run at depth + 1 with
         // the token each action passes.
-        var context = new RuleContext(State, _audio, _outputs, _log, async (e, ct) => await RaiseAsync(e, depth + 1, ct), SetOutput, Dmx, Shelly);
+        var context = new RuleContext(State, _audio, _outputs, _log, async (e, ct) => await RaiseAsync(e, depth + 1, ct), SetOutput, Dmx, Shelly, Display);
 
         // The matching rules run concurrently; each rule's own actions still run one after
         // another.

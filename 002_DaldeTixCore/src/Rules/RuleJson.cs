@@ -30,6 +30,7 @@ public static class RuleJson
     ["variable-changed"] = () => new VariableTrigger(),
     ["game-reset"] = () => new GameResetTrigger(),
     ["dmx-health"] = () => new DmxHealthTrigger(),
+    [DisplayEventTrigger.KindName] = () => new DisplayEventTrigger(),
   };
 
   /// <summary>
@@ -65,6 +66,7 @@ public static class RuleJson
     ["dmx-master"] = () => new DmxMasterAction(),
     ["dmx-worklight"] = () => new DmxWorkLightAction(),
     [ShellyAction.KindName] = () => new ShellyAction(),
+    [DisplayAction.KindName] = () => new DisplayAction(),
   };
 
   /// <summary>
@@ -243,8 +245,11 @@ public static class RuleJson
 
         writer.WritePropertyName(property.PropertyName!);
         // Values go back through the serializer, so nested triggers, actions or conditions pass
-        // through their converters and property-level converters still apply.
-        serializer.Serialize(writer, propertyValue);
+        // through their converters; a property-level converter is applied first.
+        if (property.Converter != null)
+          property.Converter.WriteJson(writer, propertyValue, serializer);
+        else
+          serializer.Serialize(writer, propertyValue);
       }
 
       writer.WriteEndObject();

@@ -1,7 +1,5 @@
 using System.IO;
-using DaldeTix.Core.Model;
 using DaldeTix.Core.Rules;
-using NAudio.Vorbis;
 using NAudio.Wave;
 using NAudio.Wave.SampleProviders;
 

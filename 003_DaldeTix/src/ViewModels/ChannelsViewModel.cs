@@ -46,7 +46,7 @@ public sealed class ChannelsViewModel : INotifyPropertyChanged
         _geraete = _game.Devices;
         AddChannelCommand = new RelayCommand(value =>
             AddChannel(value is Option<ChannelKind> option ? option.Value
-                : value is ChannelKind kind ? kind : ChannelKind.Digital));
+                : value is ChannelKind kind ? kind : ChannelKind.DigitalInput));
 
         // A connected box may change a choice (and the rows of this tab), a gone
         // box may hold a channel - either way: rebuild.
@@ -68,7 +68,7 @@ public sealed class ChannelsViewModel : INotifyPropertyChanged
     {
         var setting = _game.OutputSettings.GetOrAdd(name);
         // Set on every call, so the stored setting always follows the channel's current kind.
-        setting.IsAnalog = art == ChannelKind.Analog;
+        setting.IsAnalog = art == ChannelKind.AnalogOutput;
         return setting;
     }
 
@@ -364,7 +364,7 @@ public sealed class ChannelsViewModel : INotifyPropertyChanged
             SaveOutputs();
             // Placed only after the save, when the new channel exists. Fertig then rebuilds the
             // rows in the new order.
-            _geraete.MoveChannel(name, quelle.Name, danach: true);
+            _geraete.MoveChannel(name, quelle.Name, after: true);
             Fertig("\"" + name + "\" added - same settings, no port yet.");
         });
 

@@ -52,7 +52,7 @@ public sealed class DisplayActionEditor(DisplayAction model) : INotifyPropertyCh
         new(DisplayCommandKind.Page, "Show page"),
         new(DisplayCommandKind.Black, "Go black"),
         new(DisplayCommandKind.Sound, "Play sound"),
-        new(DisplayCommandKind.SoundStop, "Stop sounds"),
+        new(DisplayCommandKind.StopSound, "Stop sounds"),
         new(DisplayCommandKind.Message, "Send message"),
         new(DisplayCommandKind.Reload, "Reload page")
     ];
@@ -60,7 +60,7 @@ public sealed class DisplayActionEditor(DisplayAction model) : INotifyPropertyCh
     private static readonly DisplayChoice<DisplaySoundTarget>[] Tonziele =
     [
         new(DisplaySoundTarget.OnDisplay, "Sound on the display"),
-        new(DisplaySoundTarget.FromDaldeTix, "Sound from DaldeTix")
+        new(DisplaySoundTarget.Local, "Sound from DaldeTix")
     ];
 
     public DisplayAction Model { get; } = model;

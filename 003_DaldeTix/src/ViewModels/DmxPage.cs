@@ -19,9 +19,9 @@ public sealed class DmxEffectItem : DmxZeile
     public DmxEffect Model { get; }
 
     /// <summary>The effect kinds a dropdown can offer.</summary>
-    public IReadOnlyList<DmxOption<DmxEffectKind>> KindChoices => DmxViewModel.EffectKinds;
+    public IReadOnlyList<Option<DmxEffectKind>> KindChoices => DmxViewModel.EffectKinds;
 
-    public IReadOnlyList<DmxOption<DmxChaseDirection>> DirectionChoices => DmxViewModel.Directions;
+    public IReadOnlyList<Option<DmxChaseDirection>> DirectionChoices => DmxViewModel.Directions;
     /// <summary>
     /// Renaming goes through the page, which handles the model; this only raises the notification.
     /// </summary>

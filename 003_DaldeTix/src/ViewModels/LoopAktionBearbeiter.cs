@@ -8,8 +8,8 @@ namespace DaldeTix.ViewModels;
 /// condition holds, running its indented actions each time round.</summary>
 public sealed class LoopAktionBearbeiter : INotifyPropertyChanged
 {
-    public static IReadOnlyList<EnumOption<LoopMode>> Modes { get; } =
-        new EnumOption<LoopMode>[] { new(LoopMode.Times, "repeat"), new(LoopMode.While, "repeat while") };
+    public static IReadOnlyList<DisplayChoice<LoopMode>> Modes { get; } =
+        new DisplayChoice<LoopMode>[] { new(LoopMode.Times, "repeat"), new(LoopMode.While, "repeat while") };
 
     public LoopAktionBearbeiter(LoopAction model, RuleViewModel regel)
     {
@@ -26,9 +26,9 @@ public sealed class LoopAktionBearbeiter : INotifyPropertyChanged
     /// <summary>The actions inside the loop, indented beneath it.</summary>
     public AktionsZweig Body { get; }
 
-    public IReadOnlyList<EnumOption<LoopMode>> ModeChoices => Modes;
+    public IReadOnlyList<DisplayChoice<LoopMode>> ModeChoices => Modes;
 
-    public EnumOption<LoopMode> SelectedMode
+    public DisplayChoice<LoopMode> SelectedMode
     {
         // Modes lists only Times and While; any other Model.Mode makes First throw.
         get => Modes.First(m => m.Value == Model.Mode);
@@ -62,7 +62,12 @@ public sealed class LoopAktionBearbeiter : INotifyPropertyChanged
         {
             // For example, 0 becomes 1 and 5000 becomes 1000.
             var c = Math.Clamp(value, 1, 1000);
-            if (c != Model.Count) Model.Count = c;
+            if (c != Model.Count)
+            {
+                Regel.VerschachteltMerken("Changed how often a Loop repeats");
+                Model.Count = c;
+                Regel.Changed();
+            }
             // Raised even when the value is unchanged, so a clamped entry makes the bound control
             // show the stored count again.
             Melde();

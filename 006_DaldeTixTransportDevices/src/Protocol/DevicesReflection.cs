@@ -138,7 +138,7 @@ public static class DevicesReflection {
           "clJlcXVlc3RNb25pdG9yaW5nVXBkYXRlLlNlbnNvck1hc3Rlck1vbml0b3Jp",
           "bmdSZXF1ZXN0Q2hhbm5lbBIXCg91cGRhdGVfaW50ZXJ2YWwYAiABKA0aRAok",
           "U2Vuc29yTWFzdGVyTW9uaXRvcmluZ1JlcXVlc3RDaGFubmVsEgwKBHBvcnQY",
-          "ASACKA0SDgoGdXBkYXRlGAIgAigItICChFTZXJ2b01hc3RlckNvbmZpZxJI",
+          "ASACKA0SDgoGdXBkYXRlGAIgAigIItICChFTZXJ2b01hc3RlckNvbmZpZxJI",
           "CghjaGFubmVscxgBIAMoCzI2LmN1ZWRldmljZXMuU2Vydm9NYXN0ZXJDb25m",
           "aWcuU2Vydm9NYXN0ZXJDb25maWdDaGFubmVsGvIBChhTZXJ2b01hc3RlckNv",
           "bmZpZ0NoYW5uZWwSDAoEcG9ydBgBIAIoDRIPCgdlbmFibGVkGAIgASgIEhYK",

@@ -1,0 +1,40 @@
+using System.IO;
+
+namespace DaldeTix.Services;
+
+/// <summary>
+/// Hält ein Auge auf die Töne der Show: kommt im Medienordner etwas dazu, fällt weg oder wird
+/// umbenannt (auch im Explorer), meldet es <see cref="ToeneGeaendert"/> - gebündelt, einmal nach
+/// einer halben Sekunde Ruhe.
+/// </summary>
+public sealed class ShowNachfuehrung : IDisposable
+{
+    /// <summary>Die Töne haben sich geändert. Kommt auf einem Hintergrund-Thread.</summary>
+    public static event Action? ToeneGeaendert;
+
+    private readonly FileSystemWatcher _waechter;
+    private readonly Timer _ruhe;
+
+    public ShowNachfuehrung()
+    {
+        Directory.CreateDirectory(AppPaths.MediaFolder);
+        _ruhe = new Timer(_ => ToeneGeaendert?.Invoke());
+        _waechter = new FileSystemWatcher(AppPaths.MediaFolder)
+        {
+            IncludeSubdirectories = true,
+            NotifyFilter = NotifyFilters.FileName | NotifyFilters.DirectoryName,
+        };
+        _waechter.Created += (_, _) => Anstossen();
+        _waechter.Deleted += (_, _) => Anstossen();
+        _waechter.Renamed += (_, _) => Anstossen();
+        _waechter.EnableRaisingEvents = true;
+    }
+
+    private void Anstossen() => _ruhe.Change(TimeSpan.FromMilliseconds(500), Timeout.InfiniteTimeSpan);
+
+    public void Dispose()
+    {
+        _waechter.Dispose();
+        _ruhe.Dispose();
+    }
+}

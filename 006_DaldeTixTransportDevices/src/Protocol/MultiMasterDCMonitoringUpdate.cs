@@ -1,0 +1,313 @@
+#pragma warning disable 1591, 0612, 3021, 8981
+#region Designer generated code
+
+using pb = global::Google.Protobuf;
+using pbc = global::Google.Protobuf.Collections;
+using pbr = global::Google.Protobuf.Reflection;
+using scg = global::System.Collections.Generic;
+namespace DaldeTix.Transport.Devices.Protocol {
+
+  #region Messages
+  [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
+  public sealed class MultiMasterDCMonitoringUpdate : pb::IMessage<MultiMasterDCMonitoringUpdate>
+      , pb::IBufferMessage
+  {
+    private static readonly pb::MessageParser<MultiMasterDCMonitoringUpdate> _parser = new pb::MessageParser<MultiMasterDCMonitoringUpdate>(() => new MultiMasterDCMonitoringUpdate());
+    private pb::UnknownFieldSet _unknownFields;
+    public static pb::MessageParser<MultiMasterDCMonitoringUpdate> Parser { get { return _parser; } }
+
+    public static pbr::MessageDescriptor Descriptor {
+      get { return global::DaldeTix.Transport.Devices.Protocol.DevicesReflection.Descriptor.MessageTypes[38]; }
+    }
+
+    pbr::MessageDescriptor pb::IMessage.Descriptor {
+      get { return Descriptor; }
+    }
+
+    public MultiMasterDCMonitoringUpdate() {
+    }
+
+    public MultiMasterDCMonitoringUpdate(MultiMasterDCMonitoringUpdate other) : this() {
+      updates_ = other.updates_.Clone();
+      _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
+    }
+
+    public MultiMasterDCMonitoringUpdate Clone() {
+      return new MultiMasterDCMonitoringUpdate(this);
+    }
+
+    public const int UpdatesFieldNumber = 1;
+    private static readonly pb::FieldCodec<global::DaldeTix.Transport.Devices.Protocol.MultiMasterDCMonitoringUpdate.Types.MultiMasterDCChannelCurrent> _repeated_updates_codec
+        = pb::FieldCodec.ForMessage(10, global::DaldeTix.Transport.Devices.Protocol.MultiMasterDCMonitoringUpdate.Types.MultiMasterDCChannelCurrent.Parser);
+    private readonly pbc::RepeatedField<global::DaldeTix.Transport.Devices.Protocol.MultiMasterDCMonitoringUpdate.Types.MultiMasterDCChannelCurrent> updates_ = new pbc::RepeatedField<global::DaldeTix.Transport.Devices.Protocol.MultiMasterDCMonitoringUpdate.Types.MultiMasterDCChannelCurrent>();
+    public pbc::RepeatedField<global::DaldeTix.Transport.Devices.Protocol.MultiMasterDCMonitoringUpdate.Types.MultiMasterDCChannelCurrent> Updates {
+      get { return updates_; }
+    }
+
+    public override bool Equals(object other) {
+      return Equals(other as MultiMasterDCMonitoringUpdate);
+    }
+
+    public bool Equals(MultiMasterDCMonitoringUpdate other) {
+      if (ReferenceEquals(other, null)) {
+        return false;
+      }
+      if (ReferenceEquals(other, this)) {
+        return true;
+      }
+      if(!updates_.Equals(other.updates_)) return false;
+      return Equals(_unknownFields, other._unknownFields);
+    }
+
+    public override int GetHashCode() {
+      int hash = 1;
+      hash ^= updates_.GetHashCode();
+      if (_unknownFields != null) {
+        hash ^= _unknownFields.GetHashCode();
+      }
+      return hash;
+    }
+
+    public override string ToString() {
+      return pb::JsonFormatter.ToDiagnosticString(this);
+    }
+
+    public void WriteTo(pb::CodedOutputStream output) {
+      output.WriteRawMessage(this);
+    }
+
+    void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      updates_.WriteTo(ref output, _repeated_updates_codec);
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(ref output);
+      }
+    }
+
+    public int CalculateSize() {
+      int size = 0;
+      size += updates_.CalculateSize(_repeated_updates_codec);
+      if (_unknownFields != null) {
+        size += _unknownFields.CalculateSize();
+      }
+      return size;
+    }
+
+    public void MergeFrom(MultiMasterDCMonitoringUpdate other) {
+      if (other == null) {
+        return;
+      }
+      updates_.Add(other.updates_);
+      _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
+    }
+
+    public void MergeFrom(pb::CodedInputStream input) {
+      input.ReadRawMessage(this);
+    }
+
+    void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
+            break;
+          case 10: {
+            updates_.AddEntriesFrom(ref input, _repeated_updates_codec);
+            break;
+          }
+        }
+      }
+    }
+
+    #region Nested types
+    /// <summary>Container for nested types declared in the MultiMasterDCMonitoringUpdate message type.</summary>
+    public static partial class Types {
+      [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
+      public sealed class MultiMasterDCChannelCurrent : pb::IMessage<MultiMasterDCChannelCurrent>
+          , pb::IBufferMessage
+      {
+        private static readonly pb::MessageParser<MultiMasterDCChannelCurrent> _parser = new pb::MessageParser<MultiMasterDCChannelCurrent>(() => new MultiMasterDCChannelCurrent());
+        private pb::UnknownFieldSet _unknownFields;
+        private int _hasBits0;
+        public static pb::MessageParser<MultiMasterDCChannelCurrent> Parser { get { return _parser; } }
+
+        public static pbr::MessageDescriptor Descriptor {
+          get { return global::DaldeTix.Transport.Devices.Protocol.MultiMasterDCMonitoringUpdate.Descriptor.NestedTypes[0]; }
+        }
+
+        pbr::MessageDescriptor pb::IMessage.Descriptor {
+          get { return Descriptor; }
+        }
+
+        public MultiMasterDCChannelCurrent() {
+        }
+
+        public MultiMasterDCChannelCurrent(MultiMasterDCChannelCurrent other) : this() {
+          _hasBits0 = other._hasBits0;
+          port_ = other.port_;
+          current_ = other.current_;
+          _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
+        }
+
+        public MultiMasterDCChannelCurrent Clone() {
+          return new MultiMasterDCChannelCurrent(this);
+        }
+
+        public const int PortFieldNumber = 1;
+        private readonly static uint PortDefaultValue = 0;
+
+        private uint port_;
+        public uint Port {
+          get { if ((_hasBits0 & 1) != 0) { return port_; } else { return PortDefaultValue; } }
+          set {
+            _hasBits0 |= 1;
+            port_ = value;
+          }
+        }
+        /// <summary>Gets whether the "port" field is set</summary>
+        public bool HasPort {
+          get { return (_hasBits0 & 1) != 0; }
+        }
+        /// <summary>Clears the value of the "port" field</summary>
+        public void ClearPort() {
+          _hasBits0 &= ~1;
+        }
+
+        public const int CurrentFieldNumber = 2;
+        private readonly static float CurrentDefaultValue = 0F;
+
+        private float current_;
+        public float Current {
+          get { if ((_hasBits0 & 2) != 0) { return current_; } else { return CurrentDefaultValue; } }
+          set {
+            _hasBits0 |= 2;
+            current_ = value;
+          }
+        }
+        /// <summary>Gets whether the "current" field is set</summary>
+        public bool HasCurrent {
+          get { return (_hasBits0 & 2) != 0; }
+        }
+        /// <summary>Clears the value of the "current" field</summary>
+        public void ClearCurrent() {
+          _hasBits0 &= ~2;
+        }
+
+        public override bool Equals(object other) {
+          return Equals(other as MultiMasterDCChannelCurrent);
+        }
+
+        public bool Equals(MultiMasterDCChannelCurrent other) {
+          if (ReferenceEquals(other, null)) {
+            return false;
+          }
+          if (ReferenceEquals(other, this)) {
+            return true;
+          }
+          if (Port != other.Port) return false;
+          if (!pbc::ProtobufEqualityComparers.BitwiseSingleEqualityComparer.Equals(Current, other.Current)) return false;
+          return Equals(_unknownFields, other._unknownFields);
+        }
+
+        public override int GetHashCode() {
+          int hash = 1;
+          if (HasPort) hash ^= Port.GetHashCode();
+          if (HasCurrent) hash ^= pbc::ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(Current);
+          if (_unknownFields != null) {
+            hash ^= _unknownFields.GetHashCode();
+          }
+          return hash;
+        }
+
+        public override string ToString() {
+          return pb::JsonFormatter.ToDiagnosticString(this);
+        }
+
+        public void WriteTo(pb::CodedOutputStream output) {
+          output.WriteRawMessage(this);
+        }
+
+        void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+          if (HasPort) {
+            output.WriteRawTag(8);
+            output.WriteUInt32(Port);
+          }
+          if (HasCurrent) {
+            output.WriteRawTag(21);
+            output.WriteFloat(Current);
+          }
+          if (_unknownFields != null) {
+            _unknownFields.WriteTo(ref output);
+          }
+        }
+
+        public int CalculateSize() {
+          int size = 0;
+          if (HasPort) {
+            size += 1 + pb::CodedOutputStream.ComputeUInt32Size(Port);
+          }
+          if (HasCurrent) {
+            size += 1 + 4;
+          }
+          if (_unknownFields != null) {
+            size += _unknownFields.CalculateSize();
+          }
+          return size;
+        }
+
+        public void MergeFrom(MultiMasterDCChannelCurrent other) {
+          if (other == null) {
+            return;
+          }
+          if (other.HasPort) {
+            Port = other.Port;
+          }
+          if (other.HasCurrent) {
+            Current = other.Current;
+          }
+          _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
+        }
+
+        public void MergeFrom(pb::CodedInputStream input) {
+          input.ReadRawMessage(this);
+        }
+
+        void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
+          uint tag;
+          while ((tag = input.ReadTag()) != 0) {
+          if ((tag & 7) == 4) {
+            // Abort on any end group tag.
+            return;
+          }
+          switch(tag) {
+              default:
+                _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
+                break;
+              case 8: {
+                Port = input.ReadUInt32();
+                break;
+              }
+              case 21: {
+                Current = input.ReadFloat();
+                break;
+              }
+            }
+          }
+        }
+
+      }
+
+    }
+    #endregion
+
+  }
+
+  #endregion
+
+}
+
+#endregion Designer generated code

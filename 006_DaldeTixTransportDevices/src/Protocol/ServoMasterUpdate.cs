@@ -1,0 +1,387 @@
+#pragma warning disable 1591, 0612, 3021, 8981
+#region Designer generated code
+
+using pb = global::Google.Protobuf;
+using pbc = global::Google.Protobuf.Collections;
+using pbr = global::Google.Protobuf.Reflection;
+using scg = global::System.Collections.Generic;
+namespace DaldeTix.Transport.Devices.Protocol {
+
+  #region Messages
+  [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
+  public sealed class ServoMasterUpdate : pb::IMessage<ServoMasterUpdate>
+      , pb::IBufferMessage
+  {
+    private static readonly pb::MessageParser<ServoMasterUpdate> _parser = new pb::MessageParser<ServoMasterUpdate>(() => new ServoMasterUpdate());
+    private pb::UnknownFieldSet _unknownFields;
+    public static pb::MessageParser<ServoMasterUpdate> Parser { get { return _parser; } }
+
+    public static pbr::MessageDescriptor Descriptor {
+      get { return global::DaldeTix.Transport.Devices.Protocol.DevicesReflection.Descriptor.MessageTypes[36]; }
+    }
+
+    pbr::MessageDescriptor pb::IMessage.Descriptor {
+      get { return Descriptor; }
+    }
+
+    public ServoMasterUpdate() {
+    }
+
+    public ServoMasterUpdate(ServoMasterUpdate other) : this() {
+      updates_ = other.updates_.Clone();
+      _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
+    }
+
+    public ServoMasterUpdate Clone() {
+      return new ServoMasterUpdate(this);
+    }
+
+    public const int UpdatesFieldNumber = 1;
+    private static readonly pb::FieldCodec<global::DaldeTix.Transport.Devices.Protocol.ServoMasterUpdate.Types.ServoMasterChannelUpdate> _repeated_updates_codec
+        = pb::FieldCodec.ForMessage(10, global::DaldeTix.Transport.Devices.Protocol.ServoMasterUpdate.Types.ServoMasterChannelUpdate.Parser);
+    private readonly pbc::RepeatedField<global::DaldeTix.Transport.Devices.Protocol.ServoMasterUpdate.Types.ServoMasterChannelUpdate> updates_ = new pbc::RepeatedField<global::DaldeTix.Transport.Devices.Protocol.ServoMasterUpdate.Types.ServoMasterChannelUpdate>();
+    public pbc::RepeatedField<global::DaldeTix.Transport.Devices.Protocol.ServoMasterUpdate.Types.ServoMasterChannelUpdate> Updates {
+      get { return updates_; }
+    }
+
+    public override bool Equals(object other) {
+      return Equals(other as ServoMasterUpdate);
+    }
+
+    public bool Equals(ServoMasterUpdate other) {
+      if (ReferenceEquals(other, null)) {
+        return false;
+      }
+      if (ReferenceEquals(other, this)) {
+        return true;
+      }
+      if(!updates_.Equals(other.updates_)) return false;
+      return Equals(_unknownFields, other._unknownFields);
+    }
+
+    public override int GetHashCode() {
+      int hash = 1;
+      hash ^= updates_.GetHashCode();
+      if (_unknownFields != null) {
+        hash ^= _unknownFields.GetHashCode();
+      }
+      return hash;
+    }
+
+    public override string ToString() {
+      return pb::JsonFormatter.ToDiagnosticString(this);
+    }
+
+    public void WriteTo(pb::CodedOutputStream output) {
+      output.WriteRawMessage(this);
+    }
+
+    void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+      updates_.WriteTo(ref output, _repeated_updates_codec);
+      if (_unknownFields != null) {
+        _unknownFields.WriteTo(ref output);
+      }
+    }
+
+    public int CalculateSize() {
+      int size = 0;
+      size += updates_.CalculateSize(_repeated_updates_codec);
+      if (_unknownFields != null) {
+        size += _unknownFields.CalculateSize();
+      }
+      return size;
+    }
+
+    public void MergeFrom(ServoMasterUpdate other) {
+      if (other == null) {
+        return;
+      }
+      updates_.Add(other.updates_);
+      _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
+    }
+
+    public void MergeFrom(pb::CodedInputStream input) {
+      input.ReadRawMessage(this);
+    }
+
+    void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
+      uint tag;
+      while ((tag = input.ReadTag()) != 0) {
+      if ((tag & 7) == 4) {
+        // Abort on any end group tag.
+        return;
+      }
+      switch(tag) {
+          default:
+            _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
+            break;
+          case 10: {
+            updates_.AddEntriesFrom(ref input, _repeated_updates_codec);
+            break;
+          }
+        }
+      }
+    }
+
+    #region Nested types
+    /// <summary>Container for nested types declared in the ServoMasterUpdate message type.</summary>
+    public static partial class Types {
+      [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
+      public sealed class ServoMasterChannelUpdate : pb::IMessage<ServoMasterChannelUpdate>
+          , pb::IBufferMessage
+      {
+        private static readonly pb::MessageParser<ServoMasterChannelUpdate> _parser = new pb::MessageParser<ServoMasterChannelUpdate>(() => new ServoMasterChannelUpdate());
+        private pb::UnknownFieldSet _unknownFields;
+        private int _hasBits0;
+        public static pb::MessageParser<ServoMasterChannelUpdate> Parser { get { return _parser; } }
+
+        public static pbr::MessageDescriptor Descriptor {
+          get { return global::DaldeTix.Transport.Devices.Protocol.ServoMasterUpdate.Descriptor.NestedTypes[0]; }
+        }
+
+        pbr::MessageDescriptor pb::IMessage.Descriptor {
+          get { return Descriptor; }
+        }
+
+        public ServoMasterChannelUpdate() {
+        }
+
+        public ServoMasterChannelUpdate(ServoMasterChannelUpdate other) : this() {
+          _hasBits0 = other._hasBits0;
+          port_ = other.port_;
+          voltage_ = other.voltage_;
+          current_ = other.current_;
+          position_ = other.position_;
+          _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
+        }
+
+        public ServoMasterChannelUpdate Clone() {
+          return new ServoMasterChannelUpdate(this);
+        }
+
+        public const int PortFieldNumber = 1;
+        private readonly static uint PortDefaultValue = 0;
+
+        private uint port_;
+        public uint Port {
+          get { if ((_hasBits0 & 1) != 0) { return port_; } else { return PortDefaultValue; } }
+          set {
+            _hasBits0 |= 1;
+            port_ = value;
+          }
+        }
+        /// <summary>Gets whether the "port" field is set</summary>
+        public bool HasPort {
+          get { return (_hasBits0 & 1) != 0; }
+        }
+        /// <summary>Clears the value of the "port" field</summary>
+        public void ClearPort() {
+          _hasBits0 &= ~1;
+        }
+
+        public const int VoltageFieldNumber = 2;
+        private readonly static float VoltageDefaultValue = 0F;
+
+        private float voltage_;
+        public float Voltage {
+          get { if ((_hasBits0 & 2) != 0) { return voltage_; } else { return VoltageDefaultValue; } }
+          set {
+            _hasBits0 |= 2;
+            voltage_ = value;
+          }
+        }
+        /// <summary>Gets whether the "voltage" field is set</summary>
+        public bool HasVoltage {
+          get { return (_hasBits0 & 2) != 0; }
+        }
+        /// <summary>Clears the value of the "voltage" field</summary>
+        public void ClearVoltage() {
+          _hasBits0 &= ~2;
+        }
+
+        public const int CurrentFieldNumber = 3;
+        private readonly static float CurrentDefaultValue = 0F;
+
+        private float current_;
+        public float Current {
+          get { if ((_hasBits0 & 4) != 0) { return current_; } else { return CurrentDefaultValue; } }
+          set {
+            _hasBits0 |= 4;
+            current_ = value;
+          }
+        }
+        /// <summary>Gets whether the "current" field is set</summary>
+        public bool HasCurrent {
+          get { return (_hasBits0 & 4) != 0; }
+        }
+        /// <summary>Clears the value of the "current" field</summary>
+        public void ClearCurrent() {
+          _hasBits0 &= ~4;
+        }
+
+        public const int PositionFieldNumber = 4;
+        private readonly static uint PositionDefaultValue = 0;
+
+        private uint position_;
+        public uint Position {
+          get { if ((_hasBits0 & 8) != 0) { return position_; } else { return PositionDefaultValue; } }
+          set {
+            _hasBits0 |= 8;
+            position_ = value;
+          }
+        }
+        /// <summary>Gets whether the "position" field is set</summary>
+        public bool HasPosition {
+          get { return (_hasBits0 & 8) != 0; }
+        }
+        /// <summary>Clears the value of the "position" field</summary>
+        public void ClearPosition() {
+          _hasBits0 &= ~8;
+        }
+
+        public override bool Equals(object other) {
+          return Equals(other as ServoMasterChannelUpdate);
+        }
+
+        public bool Equals(ServoMasterChannelUpdate other) {
+          if (ReferenceEquals(other, null)) {
+            return false;
+          }
+          if (ReferenceEquals(other, this)) {
+            return true;
+          }
+          if (Port != other.Port) return false;
+          if (!pbc::ProtobufEqualityComparers.BitwiseSingleEqualityComparer.Equals(Voltage, other.Voltage)) return false;
+          if (!pbc::ProtobufEqualityComparers.BitwiseSingleEqualityComparer.Equals(Current, other.Current)) return false;
+          if (Position != other.Position) return false;
+          return Equals(_unknownFields, other._unknownFields);
+        }
+
+        public override int GetHashCode() {
+          int hash = 1;
+          if (HasPort) hash ^= Port.GetHashCode();
+          if (HasVoltage) hash ^= pbc::ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(Voltage);
+          if (HasCurrent) hash ^= pbc::ProtobufEqualityComparers.BitwiseSingleEqualityComparer.GetHashCode(Current);
+          if (HasPosition) hash ^= Position.GetHashCode();
+          if (_unknownFields != null) {
+            hash ^= _unknownFields.GetHashCode();
+          }
+          return hash;
+        }
+
+        public override string ToString() {
+          return pb::JsonFormatter.ToDiagnosticString(this);
+        }
+
+        public void WriteTo(pb::CodedOutputStream output) {
+          output.WriteRawMessage(this);
+        }
+
+        void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
+          if (HasPort) {
+            output.WriteRawTag(8);
+            output.WriteUInt32(Port);
+          }
+          if (HasVoltage) {
+            output.WriteRawTag(21);
+            output.WriteFloat(Voltage);
+          }
+          if (HasCurrent) {
+            output.WriteRawTag(29);
+            output.WriteFloat(Current);
+          }
+          if (HasPosition) {
+            output.WriteRawTag(32);
+            output.WriteUInt32(Position);
+          }
+          if (_unknownFields != null) {
+            _unknownFields.WriteTo(ref output);
+          }
+        }
+
+        public int CalculateSize() {
+          int size = 0;
+          if (HasPort) {
+            size += 1 + pb::CodedOutputStream.ComputeUInt32Size(Port);
+          }
+          if (HasVoltage) {
+            size += 1 + 4;
+          }
+          if (HasCurrent) {
+            size += 1 + 4;
+          }
+          if (HasPosition) {
+            size += 1 + pb::CodedOutputStream.ComputeUInt32Size(Position);
+          }
+          if (_unknownFields != null) {
+            size += _unknownFields.CalculateSize();
+          }
+          return size;
+        }
+
+        public void MergeFrom(ServoMasterChannelUpdate other) {
+          if (other == null) {
+            return;
+          }
+          if (other.HasPort) {
+            Port = other.Port;
+          }
+          if (other.HasVoltage) {
+            Voltage = other.Voltage;
+          }
+          if (other.HasCurrent) {
+            Current = other.Current;
+          }
+          if (other.HasPosition) {
+            Position = other.Position;
+          }
+          _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
+        }
+
+        public void MergeFrom(pb::CodedInputStream input) {
+          input.ReadRawMessage(this);
+        }
+
+        void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
+          uint tag;
+          while ((tag = input.ReadTag()) != 0) {
+          if ((tag & 7) == 4) {
+            // Abort on any end group tag.
+            return;
+          }
+          switch(tag) {
+              default:
+                _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
+                break;
+              case 8: {
+                Port = input.ReadUInt32();
+                break;
+              }
+              case 21: {
+                Voltage = input.ReadFloat();
+                break;
+              }
+              case 29: {
+                Current = input.ReadFloat();
+                break;
+              }
+              case 32: {
+                Position = input.ReadUInt32();
+                break;
+              }
+            }
+          }
+        }
+
+      }
+
+    }
+    #endregion
+
+  }
+
+  #endregion
+
+}
+
+#endregion Designer generated code
