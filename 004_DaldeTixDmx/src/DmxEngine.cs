@@ -38,6 +38,7 @@ public sealed class DmxEngine : IDmxController, IDisposable
     private readonly List<Lauf> _laeufe = new();
     private readonly Blende _master = new(100);
     private bool _arbeitslicht;
+    private bool _aus;
 
     /// <param name="rules">The rule engine that hears of <see cref="DmxHealthChanged"/>.</param>
     public DmxEngine(RuleEngine? rules = null) : this(rules, null, null, true) { }
@@ -223,6 +224,9 @@ public sealed class DmxEngine : IDmxController, IDisposable
         bool gewechselt;
         lock (_sperre)
         {
+            // A frame still queued by the timer after Dispose.
+            if (_aus)
+                return;
             Berechnen(_jetzt());
             var genutzt = Settings.Fixtures.Select(f => f.LastAddress).DefaultIfEmpty(0).Max();
             var laenge = Math.Clamp(_sink.FrameLength(Math.Clamp(genutzt, 0, DmxUniverse.Channels)), 0, DmxUniverse.Channels);
@@ -318,7 +322,10 @@ public sealed class DmxEngine : IDmxController, IDisposable
     {
         _schleife?.Dispose();
         lock (_sperre)
+        {
+            _aus = true;
             _sink.Dispose();
+        }
     }
 
     /// <summary>A value in percent on its way to another.</summary>

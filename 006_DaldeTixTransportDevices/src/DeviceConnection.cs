@@ -92,9 +92,9 @@ public sealed class DeviceConnection : IAsyncDisposable
             }
         }
         catch (Exception ex) when (ex is WebSocketException or OperationCanceledException or IOException
-                                       or Google.Protobuf.InvalidProtocolBufferException)
+                                       or ObjectDisposedException or InvalidProtocolBufferException)
         {
-            if (ex is Google.Protobuf.InvalidProtocolBufferException)
+            if (ex is InvalidProtocolBufferException)
                 _log.Write($"Geraet {Serial}: unlesbare Meldung ({ex.Message})");
         }
         await DisposeAsync();

@@ -21,7 +21,7 @@ public sealed class MerkeroptionenConverter : IMultiValueConverter
             ? null
             : GameService.Current.Variables.Find(bezeichnung);
 
-        if (merker is null || merker.Type != VariableType.Enum)
+        if (merker is null || merker.Type != VariableType.Option)
             return Array.Empty<string>();
 
         // The one-slot array is a changeable box per variable. Entries go away with the variable,

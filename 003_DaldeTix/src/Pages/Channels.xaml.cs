@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using System.Windows.Input;
 using DaldeTix.ViewModels;
 
 namespace DaldeTix.Pages;
@@ -22,15 +21,13 @@ public partial class Channels : Page
 
     private ChannelsViewModel? ViewModel => DataContext as ChannelsViewModel;
 
+    /// <summary>
+    /// Only a row chosen counts: emptying the list for a rebuild must not forget which channel
+    /// is being worked on.
+    /// </summary>
     private void ZeileGewaehlt(object sender, SelectionChangedEventArgs e)
-        => ViewModel?.Select(Kanalliste.SelectedItem as ChannelRow);
-
-    private void FeldBestaetigt(object sender, KeyEventArgs e)
     {
-        // Enter commits the text now; a TextBox binding otherwise updates on losing focus.
-        if (e.Key == Key.Enter &&
-            sender is TextBox feld &&
-            feld.GetBindingExpression(TextBox.TextProperty) is { } binding)
-            binding.UpdateSource();
+        if (e.AddedItems.Count > 0 && e.AddedItems[0] is ChannelRow zeile)
+            ViewModel?.Select(zeile);
     }
 }

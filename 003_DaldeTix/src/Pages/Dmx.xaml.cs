@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Input;
 using DaldeTix.ViewModels;
 
 namespace DaldeTix.Pages;
@@ -40,14 +39,5 @@ public partial class Dmx : Page
             gruppe.MoveMember,
             _ => ViewModel?.Geaendert(true),
             zapfpunkt: true);
-    }
-
-    private void FeldBestaetigt(object sender, KeyEventArgs e)
-    {
-        // Enter commits the text now; a TextBox binding otherwise updates on losing focus.
-        if (e.Key == Key.Enter &&
-            sender is TextBox feld &&
-            feld.GetBindingExpression(TextBox.TextProperty) is { } binding)
-            binding.UpdateSource();
     }
 }

@@ -69,7 +69,12 @@ public sealed partial class GameService
         Undo.Add(Shelly.ToJson, Shelly.Replace);
 
         // Erst nach dem Laden: die Auswahllisten lesen selbst aus diesem Spiel.
-        Devices.InputChanged += (_, e) => AufOberflaeche(() => Raise(new InputChanged(e.Channel, e.Value)));
+        // Der Stand, den eine Box beim Verbinden meldet, ist kein Ereignis: er wird nur vermerkt.
+        Devices.InputChanged += (_, e) => AufOberflaeche(() =>
+        {
+            if (e.IsInitial) State.SetInput(e.Channel, e.Value);
+            else Raise(new InputChanged(e.Channel, e.Value));
+        });
         Devices.DevicesChanged += (_, _) => AufOberflaeche(() => PickLists.Current.RefreshChannels());
         State.OutputChanged += _ => ZustandGeaendert();
         Variables.Changed += (_, _) => ZustandGeaendert();

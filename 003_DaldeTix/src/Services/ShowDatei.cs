@@ -20,12 +20,24 @@ public static class ShowDatei
     {
         get
         {
-            if (!File.Exists(Zeiger)) return null;
-            var pfad = File.ReadAllText(Zeiger).Trim();
-            return pfad.Length == 0 ? null : pfad;
+            if (!_gelesen)
+            {
+                var pfad = File.Exists(Zeiger) ? File.ReadAllText(Zeiger).Trim() : string.Empty;
+                _aktuell = pfad.Length == 0 ? null : pfad;
+                _gelesen = true;
+            }
+            return _aktuell;
         }
-        private set => File.WriteAllText(Zeiger, value ?? string.Empty);
+        private set
+        {
+            File.WriteAllText(Zeiger, value ?? string.Empty);
+            _aktuell = value;
+            _gelesen = true;
+        }
     }
+
+    private static string? _aktuell;
+    private static bool _gelesen;
 
     /// <summary>Der Ordner von DaldeTix unter den Dokumenten; darin liegen die Sicherungen.</summary>
     public static string Hauptordner => Path.Combine(

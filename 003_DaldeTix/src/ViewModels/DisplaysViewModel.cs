@@ -99,7 +99,8 @@ public sealed class DisplaysViewModel : INotifyPropertyChanged
         _game.Undo.Restored += UndoGeholt;
 
         PickLists.Current.RefreshDisplayPages();
-        RefreshMonitors();
+        // Read in again: an undo while the page was hidden may have replaced the settings.
+        Einlesen();
         _live.Start();
     }
 

@@ -100,6 +100,8 @@ public sealed class DmxViewModel : INotifyPropertyChanged
     {
         _game.Undo.Restored -= UndoGeholt;
         _game.Undo.Restored += UndoGeholt;
+        // Read in again: an undo while the page was hidden may have replaced the settings.
+        Einlesen();
         _live.Start();
     }
 

@@ -101,7 +101,7 @@ public sealed class Feld : INotifyPropertyChanged
                 "Scene" => l.DmxScenes,
                 "Device" => l.ShellyDevices,
                 "Display" => l.DisplayNames,
-                "Color" => ColorRule.Colors,
+                "Color" => _model is ShellyAction ? l.ShellyColors : ColorRule.Colors,
                 _ => null,
             };
         }

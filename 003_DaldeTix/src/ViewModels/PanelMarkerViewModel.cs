@@ -97,8 +97,8 @@ public sealed class PanelMarkerViewModel : PanelEntryViewModel
 
         IsLive = live;
         Label = string.IsNullOrWhiteSpace(Item.LabelOrName) ? "(not set)" : PanelText.Wrap(Item.LabelOrName, 38);
-        IsOption = definition?.Type == VariableType.List;
-        IsOnOff = definition?.Type == VariableType.Boolean;
+        IsOption = definition?.Type == VariableType.Option;
+        IsOnOff = definition?.Type == VariableType.OnOff;
         // A marker with no defined variable is none of the three kinds.
         IsFreeText = definition is not null && !IsOption && !IsOnOff;
 

@@ -42,6 +42,7 @@ public sealed class RuleViewModel : INotifyPropertyChanged, IBearbeitung
             RuleRenamer.Rename(_seite.AlleRegeln, Model, alt, neu);
             Changed();
             _seite.RegelnNeuGeprueft();
+            _seite.PanelNeu();
             Melde(nameof(Name));
         }
     }
@@ -84,6 +85,7 @@ public sealed class RuleViewModel : INotifyPropertyChanged, IBearbeitung
             Model.Trigger = RuleJson.CreateTrigger(value.Kind);
             AusloeserFelder = Felder.Fuer(Model.Trigger, VerschachteltMerken, Changed, Nachtragen);
             Changed();
+            _seite.PanelNeu();
             Melde(nameof(Ausloeser)); Melde(nameof(AusloeserFelder));
         }
     }

@@ -192,6 +192,13 @@ public class DmxEngineTests
     }
 
     [Fact]
+    public void An_empty_Art_Net_address_broadcasts()
+    {
+        using var sink = new ArtNetSink("", 0, "127.0.0.1");
+        Assert.Equal("Art-Net 255.255.255.255, universe 0", sink.Describe());
+    }
+
+    [Fact]
     public async Task An_Art_Net_node_that_never_answers_raises_one_health_event()
     {
         var regeln = new RuleEngine(new Still(), new Still());
