@@ -48,8 +48,10 @@ public sealed class ZiehSortierung<T> where T : class
         // Smaller moves than the system drag distance stay a click.
         if (Math.Abs(p.X - _start.X) < SystemParameters.MinimumHorizontalDragDistance
             && Math.Abs(p.Y - _start.Y) < SystemParameters.MinimumVerticalDragDistance) return;
-        _zieht = true;
+        // Captured before the drag counts as started: a capture the list held itself is let go
+        // on the way, and that must not end the drag.
         _liste.CaptureMouse();
+        _zieht = true;
         _anfang(_gezogen);
     }
 
