@@ -43,7 +43,11 @@ public sealed class DmxService
     private void Load()
     {
         if (!System.IO.File.Exists(File)) return;
-        try { Settings = RuleJson.Deserialize<DmxSettings>(AppPaths.ReadJson(File)) ?? new DmxSettings(); }
+        try
+        {
+            Settings = RuleJson.Deserialize<DmxSettings>(AppPaths.ReadJson(File)) ?? new DmxSettings();
+            Settings.Upgrade();
+        }
         catch (Exception ex) { _log.Write("DMX settings could not be loaded: " + ex.Message); }
     }
 }
