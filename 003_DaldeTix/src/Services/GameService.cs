@@ -1,5 +1,7 @@
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Text.Json;
 using System.Windows;
 using System.Windows.Threading;
 using DaldeTix.Core.Game;
@@ -29,7 +31,7 @@ public sealed partial class GameService
     {
         Log = new MessageLog();
         Audio = new NAudioPlayer(Log);
-        Devices = new DeviceService(Log);
+        Devices = new DeviceService(Log, options: Geraetesuche());
         Engine = new RuleEngine(Audio, Devices, Log);
         Dmx = new DmxService(Log, Engine);
         Shelly = new ShellyService(Log);
@@ -267,6 +269,31 @@ public sealed partial class GameService
     {
         liste.Clear();
         liste.AddRange(RuleJson.Deserialize<List<T>>(json) ?? new());
+    }
+
+    /// <summary>
+    /// Wohin die Gerätesuche ruft, eine Einstellung dieses Rechners (<c>Network.json</c> im Grundordner,
+    /// Feld <c>DeviceDiscovery</c>, etwa ["127.0.0.1"] für den Stand-in); ohne sie alle Subnetze.
+    /// </summary>
+    private DeviceHostOptions? Geraetesuche()
+    {
+        var datei = Path.Combine(AppPaths.BaseFolder, "Network.json");
+        if (!File.Exists(datei)) return null;
+        try
+        {
+            var adressen = JsonSerializer.Deserialize<Netzwerk>(File.ReadAllText(datei))?.DeviceDiscovery;
+            return adressen is { Count: > 0 } ? new DeviceHostOptions { BroadcastAddresses = adressen.Select(IPAddress.Parse).ToList() } : null;
+        }
+        catch (Exception ex) when (ex is IOException or JsonException or FormatException)
+        {
+            WriteLog("Network.json could not be read: " + ex.Message);
+            return null;
+        }
+    }
+
+    private sealed class Netzwerk
+    {
+        public List<string>? DeviceDiscovery { get; set; }
     }
 
     private void AufOberflaeche(Action arbeit)
