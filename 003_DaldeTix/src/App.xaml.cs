@@ -200,7 +200,9 @@ public partial class App : Application
     {
         // The show watcher stops before the hardware is shut down.
         _show?.Dispose();
-        // Die Hardware höchstens zwei Sekunden lang herunterfahren lassen.
+        // Die Hardware höchstens zwei Sekunden lang herunterfahren lassen - nur wenn sie gebaut
+        // wurde; sonst baute GameService.Current sie hier erst (DMX-Ausgang, Geräte).
+        if (GameService.IstGebaut)
         try { Task.Run(() => GameService.Current.ShutdownHardwareAsync()).Wait(TimeSpan.FromSeconds(2)); }
         catch (AggregateException) { }
         base.OnExit(e);

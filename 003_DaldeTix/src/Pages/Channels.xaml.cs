@@ -11,6 +11,8 @@ public partial class Channels : Page
     public Channels()
     {
         InitializeComponent();
+        // Shown again (another tab, the Settings page reopened): the rows are read in anew.
+        Loaded += (_, _) => ViewModel?.Neuaufbau();
         // A drag by the handle moves the channel once, where it is dropped.
         _ = new Controls.ZiehSortierung<ChannelRow>(Kanalliste,
             _ => { },

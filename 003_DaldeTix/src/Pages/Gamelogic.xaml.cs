@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using System.Windows.Input;
 using DaldeTix.Controls;
 using DaldeTix.Core.Rules;
 using DaldeTix.ViewModels;
@@ -25,15 +24,6 @@ public partial class Gamelogic : Page
     }
 
     private GamelogicViewModel? ViewModel => DataContext as GamelogicViewModel;
-
-    private void FeldBestaetigt(object sender, KeyEventArgs e)
-    {
-        // Enter commits the text now; a TextBox binding otherwise updates on losing focus.
-        if (e.Key == Key.Enter &&
-            sender is TextBox feld &&
-            feld.GetBindingExpression(TextBox.TextProperty) is { } binding)
-            binding.UpdateSource();
-    }
 
     /// <summary>The display editor wrote into its action: the rule notes the step and saves.</summary>
     private void AnzeigeGeaendert(object sender, DataTransferEventArgs e)

@@ -15,11 +15,12 @@ public sealed partial class GameService
         ZustandGeaendert();
     }
 
-    /// <summary>Der Reset: Licht und Shelly auf ihren Reset-Stand, dann die Regelmaschine.</summary>
+    /// <summary>Der Reset: Licht, Shelly und Anzeigen auf ihren Reset-Stand, dann die Regelmaschine.</summary>
     public void ResetGame() => Run("Reset", regeln =>
     {
         Dmx.Engine.Reset();
         Shelly.Engine.Reset();
+        Display.Engine.Reset();
         return regeln.ResetAsync();
     });
 }

@@ -23,6 +23,9 @@ public sealed partial class GameService
     /// <summary>Das eine Spiel des Programms; der erste Zugriff baut es.</summary>
     public static GameService Current => Einzig.Value;
 
+    /// <summary>Ob das Spiel schon gebaut ist; ein abgewiesener zweiter Start baut es nie.</summary>
+    public static bool IstGebaut => Einzig.IsValueCreated;
+
     private readonly Dispatcher? _oberflaeche;
     private readonly DispatcherTimer? _uhr;
     private readonly Stopwatch _seitTakt = Stopwatch.StartNew();

@@ -62,8 +62,8 @@ public sealed class PickLists : INotifyPropertyChanged
     public IReadOnlyList<bool> BooleanValues { get; } = [true, false];
 
     /// <summary>
-    /// Chapters, rule names and variables start empty here. They fill only when their Refresh
-    /// methods are called with the editor's data.
+    /// Chapters, rule names and variables start from the loaded show; the editor refreshes them
+    /// when they change.
     /// </summary>
     private PickLists()
     {
@@ -72,6 +72,10 @@ public sealed class PickLists : INotifyPropertyChanged
         RefreshDmx();
         RefreshShelly();
         RefreshDisplays();
+        var game = GameService.Current;
+        RefreshChapters(game.Logic.Chapters.Select(c => c.Name));
+        RefreshRuleNames(game.Rules);
+        RefreshVariableNames(game.Variables.Definitions);
     }
 
     /// <summary>

@@ -12,13 +12,16 @@ public sealed class ShowNachfuehrung : IDisposable
     /// <summary>Die Töne haben sich geändert. Kommt auf einem Hintergrund-Thread.</summary>
     public static event Action? ToeneGeaendert;
 
-    private readonly FileSystemWatcher _waechter;
+    private readonly FileSystemWatcher? _waechter;
     private readonly Timer _ruhe;
 
     public ShowNachfuehrung()
     {
-        Directory.CreateDirectory(AppPaths.MediaFolder);
         _ruhe = new Timer(_ => ToeneGeaendert?.Invoke());
+        // Ist der Ordner nicht erreichbar (die Show auf einem abgezogenen Laufwerk), bleibt er
+        // unbeobachtet - der Start geht weiter.
+        try { Directory.CreateDirectory(AppPaths.MediaFolder); }
+        catch (Exception ex) when (ex is IOException or UnauthorizedAccessException) { return; }
         _waechter = new FileSystemWatcher(AppPaths.MediaFolder)
         {
             IncludeSubdirectories = true,
@@ -34,7 +37,7 @@ public sealed class ShowNachfuehrung : IDisposable
 
     public void Dispose()
     {
-        _waechter.Dispose();
+        _waechter?.Dispose();
         _ruhe.Dispose();
     }
 }

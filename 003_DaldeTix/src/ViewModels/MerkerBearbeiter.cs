@@ -72,6 +72,8 @@ public sealed class MerkerBearbeiter : INotifyPropertyChanged
         _seite.VariablenSpeichern();
         PickLists.Current.RefreshVariableNames(Definitionen);
         _seite.RegelnNeuGeprueft();
+        // Umbenannte Merker und Optionen stehen auch im Panel.
+        _seite.PanelNeu();
     }
 
     public event PropertyChangedEventHandler? PropertyChanged;

@@ -24,7 +24,8 @@ public sealed class PanelBearbeiter
         _seite = seite;
         _kapitel = kapitel;
         AddCommand = new RelayCommand(p => { if (p is PanelItemKind k) Hinzufuegen(k); });
-        RemoveCommand = new RelayCommand(p => Entfernen(p as PanelZeile));
+        // Ein Button kommt mit seiner Regel wieder (Settle); er geht mit ihrem Auslöser.
+        RemoveCommand = new RelayCommand(p => Entfernen(p as PanelZeile), p => p is PanelZeile { Item.Kind: not PanelItemKind.Button });
         Laden();
     }
 
@@ -125,8 +126,9 @@ public sealed class PanelZeile : INotifyPropertyChanged
         _panel = panel;
         Editor = item.Kind switch
         {
-            PanelItemKind.Marker => new MarkerItemEditorViewModel(item, () => { panel.Nachtragen(); Melde(nameof(Titel)); }),
-            _ => Felder.Fuer(item, panel.Merken, () => { panel.Speichern(); Melde(nameof(Titel)); Melde(nameof(Problems)); }, panel.Nachtragen),
+            PanelItemKind.Marker => new MarkerItemEditorViewModel(item, () => { panel.Nachtragen(); Melde(nameof(Titel)); Melde(nameof(Problems)); }),
+            _ => Felder.Fuer(item, panel.Merken, () => { panel.Speichern(); Melde(nameof(Titel)); Melde(nameof(Problems)); },
+                () => { panel.Nachtragen(); Melde(nameof(Problems)); }),
         };
     }
 

@@ -12,7 +12,8 @@ namespace DaldeTix.ViewModels;
 public sealed class RuleViewModel : INotifyPropertyChanged, IBearbeitung
 {
     private readonly GamelogicViewModel _seite;
-    /// <summary>The rule as last saved: the undo step for an editor that reports only afterwards.</summary>
+    /// <summary>The rule as last saved or rewritten by a rename elsewhere: the undo step for an
+    /// editor that reports only afterwards.</summary>
     private string _stand;
 
     public RuleViewModel(Rule model, GamelogicViewModel seite)
@@ -22,7 +23,7 @@ public sealed class RuleViewModel : INotifyPropertyChanged, IBearbeitung
         _stand = RuleJson.Serialize(model);
         Bedingungen = new BedingungsListe(model.Conditions, VerschachteltMerken, Changed);
         Aktionen = new AktionsZweig(this, model.Actions, "the rule", () => new WaitAction { Seconds = 1 });
-        AusloeserFelder = Felder.Fuer(model.Trigger, VerschachteltMerken, Changed, Nachtragen);
+        AusloeserFelder = Felder.Fuer(model.Trigger, VerschachteltMerken, AusloeserGeaendert, Nachtragen);
         TestCommand = new RelayCommand(_ => seite.Testen(Model));
     }
 
@@ -83,7 +84,7 @@ public sealed class RuleViewModel : INotifyPropertyChanged, IBearbeitung
             if (value == null || value.Kind == Model.Trigger.Kind) return;
             VerschachteltMerken("Changed the trigger");
             Model.Trigger = RuleJson.CreateTrigger(value.Kind);
-            AusloeserFelder = Felder.Fuer(Model.Trigger, VerschachteltMerken, Changed, Nachtragen);
+            AusloeserFelder = Felder.Fuer(Model.Trigger, VerschachteltMerken, AusloeserGeaendert, Nachtragen);
             Changed();
             _seite.PanelNeu();
             Melde(nameof(Ausloeser)); Melde(nameof(AusloeserFelder));
@@ -91,6 +92,13 @@ public sealed class RuleViewModel : INotifyPropertyChanged, IBearbeitung
     }
 
     public IReadOnlyList<object> AusloeserFelder { get; private set; }
+
+    /// <summary>A button's label shows on the chapter's panel.</summary>
+    private void AusloeserGeaendert()
+    {
+        Changed();
+        _seite.PanelNeu();
+    }
 
     public BedingungsListe Bedingungen { get; }
 
@@ -111,7 +119,6 @@ public sealed class RuleViewModel : INotifyPropertyChanged, IBearbeitung
     {
         Model.NotifyChanged();
         _seite.RegelnSpeichern();
-        _stand = RuleJson.Serialize(Model);
         Auffrischen();
     }
 
@@ -126,6 +133,7 @@ public sealed class RuleViewModel : INotifyPropertyChanged, IBearbeitung
 
     internal void Auffrischen()
     {
+        _stand = RuleJson.Serialize(Model);
         Melde(nameof(Summary));
         Melde(nameof(Problems));
     }
