@@ -15,7 +15,7 @@ public sealed class Tonmischer
     private static readonly object Sperre = new();
     private static Tonmischer? _gemeinsam;
 
-    private readonly MixingSampleProvider _mischung;
+    private MixingSampleProvider? _mischung;
     private readonly WasapiOut? _ausgang;
     private readonly HashSet<Tonstimme> _stimmen = new();
 
@@ -64,18 +64,16 @@ public sealed class Tonmischer
         catch (Exception ex) { Zustand = "No audio output: " + ex.Message; }
 
         Format = format;
-        _mischung = new MixingSampleProvider(Format) { ReadFully = true };
+        // Ohne Ausgang wird still gemischt.
+        _mischung ??= new MixingSampleProvider(Format) { ReadFully = true };
         Tonwahl.LaeuftMit = Kanaele;
         if (_ausgang is null) return;
         _ausgang.PlaybackStopped += (_, e) =>
         {
             if (e.Exception != null) Meldung?.Invoke("Audio output stopped: " + e.Exception.Message);
         };
-        _ausgang.Init(new Ausgabe(new SampleToWaveProvider(_mischung), _ausgabeFormat!));
         _ausgang.Play();
     }
-
-    private WaveFormat? _ausgabeFormat;
 
     /// <summary>Das Format jeder Stimme: Fließkomma, Abtastrate und Kanäle des Ausgangs.</summary>
     public WaveFormat Format { get; }
@@ -96,9 +94,15 @@ public sealed class Tonmischer
             : geraete.GetDevice(wahl.Id);
         var misch = geraet.AudioClient.MixFormat;
         // In der Aufstellung des Geräts gilt sein eigenes Format samt Kanalmaske.
-        _ausgabeFormat = misch.Channels == kanaele ? misch : new WaveFormatExtensible(misch.SampleRate, 32, kanaele);
+        var ausgabe = misch.Channels == kanaele ? misch : new WaveFormatExtensible(misch.SampleRate, 32, kanaele);
+        var format = WaveFormat.CreateIeeeFloatWaveFormat(misch.SampleRate, kanaele);
+        var mischung = new MixingSampleProvider(format) { ReadFully = true };
         var ausgang = new WasapiOut(geraet, AudioClientShareMode.Shared, true, 50);
-        return (ausgang, WaveFormat.CreateIeeeFloatWaveFormat(misch.SampleRate, kanaele));
+        // Erst Init sagt, ob das Gerät das Format annimmt; sonst versucht es der Aufrufer in Stereo.
+        try { ausgang.Init(new Ausgabe(new SampleToWaveProvider(mischung), ausgabe)); }
+        catch { ausgang.Dispose(); throw; }
+        _mischung = mischung;
+        return (ausgang, format);
     }
 
     internal void Anmelden(Tonstimme stimme) { lock (_stimmen) _stimmen.Add(stimme); }
@@ -106,14 +110,14 @@ public sealed class Tonmischer
     internal void Abmelden(Tonstimme stimme) { lock (_stimmen) _stimmen.Remove(stimme); }
 
     /// <summary>Eine Quelle im Format <see cref="Format"/> in die Mischung; sie fällt heraus, wenn sie endet.</summary>
-    internal void Zumischen(ISampleProvider quelle) => _mischung.AddMixerInput(quelle);
+    internal void Zumischen(ISampleProvider quelle) => _mischung!.AddMixerInput(quelle);
 
     private void Schliessen()
     {
         List<Tonstimme> alle;
         lock (_stimmen) alle = _stimmen.ToList();
         foreach (var stimme in alle) stimme.Beenden();
-        _mischung.RemoveAllMixerInputs();
+        _mischung!.RemoveAllMixerInputs();
         _ausgang?.Stop();
         _ausgang?.Dispose();
     }
