@@ -227,8 +227,18 @@ public sealed class DmxEngine : IDmxController, IDisposable
             // A frame still queued by the timer after Dispose.
             if (_aus)
                 return;
-            Berechnen(_jetzt());
-            var genutzt = Settings.Fixtures.Select(f => f.LastAddress).DefaultIfEmpty(0).Max();
+            int genutzt;
+            try
+            {
+                Berechnen(_jetzt());
+                genutzt = Settings.Fixtures.Select(f => f.LastAddress).DefaultIfEmpty(0).Max();
+            }
+            catch (Exception fehler) when (fehler is InvalidOperationException or ArgumentOutOfRangeException)
+            {
+                // The settings page changed the show's lists while this frame read them (a throw here
+                // would end the program): the next frame reads them anew.
+                return;
+            }
             var laenge = Math.Clamp(_sink.FrameLength(Math.Clamp(genutzt, 0, DmxUniverse.Channels)), 0, DmxUniverse.Channels);
             try
             {

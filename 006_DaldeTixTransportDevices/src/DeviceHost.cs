@@ -185,8 +185,12 @@ public sealed class DeviceHost : IAsyncDisposable
         var message = DeviceMessages.SetOutput(assignment.Type, port, on);
 
         // The value is stored even when the device is offline. GreetAsync replays it on the next
-        // connect.
-        lock (_gate) assignment.Outputs[port] = on;   // Zustand merken auch ohne Verbindung
+        // connect; a level set before on the same port is dropped, as SetLevelAsync drops the state.
+        lock (_gate)
+        {
+            assignment.Levels.Remove(port);
+            assignment.Outputs[port] = on;   // Zustand merken auch ohne Verbindung
+        }
         if (assignment.Connection is { IsOpen: true } connection) await connection.SendAsync(message, ct);
     }
 

@@ -74,7 +74,8 @@ public sealed class GameTimer
     public bool Advance(TimeSpan delta)
     {
         if (!IsRunning || delta <= TimeSpan.Zero) return false;
-        // Whole seconds before and after let callers redraw only when the shown second changes.
+        // Whole seconds before and after let callers redraw only when the shown second changes,
+        // or when the timer has just run out (the last second already shows 0 on a countdown).
         var before = (long)Display.TotalSeconds;
         SetElapsed(_elapsed + delta);
         var after = (long)Display.TotalSeconds;
@@ -84,7 +85,7 @@ public sealed class GameTimer
         else if (!CountsDown && !AllowAboveDuration && _elapsed >= Duration)
             IsRunning = false;
 
-        return before != after;
+        return before != after || !IsRunning;
     }
 
     /// <summary>

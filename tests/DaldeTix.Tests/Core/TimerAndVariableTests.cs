@@ -18,7 +18,6 @@ public class TimerAndVariableTests
         engine.Rules.Add(R(new TimerFinishedTrigger(), "End"));
         await engine.StartGameAsync();
 
-        // A half second changes no displayed second, so nothing is raised.
         await engine.TickAsync(TimeSpan.FromSeconds(0.5));
         await engine.TickAsync(TimeSpan.FromSeconds(29.5));
         await engine.TickAsync(TimeSpan.FromSeconds(1));
@@ -27,7 +26,10 @@ public class TimerAndVariableTests
         engine.State.Timer.AddTime(TimeSpan.FromSeconds(10));
         await engine.TickAsync(TimeSpan.FromSeconds(5));
         await engine.TickAsync(TimeSpan.FromSeconds(10));
-        await engine.TickAsync(TimeSpan.FromSeconds(60));
+        // The countdown shows 0 for its last second, so the tick that runs it out changes no
+        // shown second; it still has to reach the timer-finished rule.
+        await engine.TickAsync(TimeSpan.FromSeconds(23.5));
+        await engine.TickAsync(TimeSpan.FromSeconds(1));
         await engine.TickAsync(TimeSpan.FromSeconds(1));
 
         Assert.Equal(new[] { "out Warn True", "out Warn True", "out End True" }, rec.Calls);

@@ -139,10 +139,18 @@ public sealed class DeviceServiceTests
 
         service.SetLevel("dimmer", 37.5);
         await WaitUntil(() => master.Levels.GetValueOrDefault(10) == 0.375f, "the live level");
+        service.SetOutput("dimmer", false);   // switched off after the level: the replay must keep it off
+        await WaitUntil(() => master.Levels.GetValueOrDefault(10) == 0f, "the live switch");
 
+        var connects = 0;
+        service.MasterConnected += (_, _) => Interlocked.Increment(ref connects);
         await master.DisconnectAsync();
-        await WaitUntil(() => master.Connects == 2 && master.Outputs.GetValueOrDefault(2)
-                              && master.Levels.GetValueOrDefault(10) == 0.375f, "the replay after the reconnect");
+        await WaitUntil(() => Volatile.Read(ref connects) == 1, "the reconnect and its replay");
+        // A marker through the same socket: the replay sent before it has arrived once it has.
+        await service.IdentifyAsync("MM-1", TimeSpan.Zero);
+        await WaitUntil(() => master.Received.Count(m => m.IndicatorUpdate != null) == 2, "the marker");
+        Assert.True(master.Outputs.GetValueOrDefault(2));
+        Assert.Equal(0f, master.Levels.GetValueOrDefault(10, -1f));
     }
 
     [Fact]

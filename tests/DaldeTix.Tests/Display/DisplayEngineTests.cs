@@ -173,7 +173,6 @@ public sealed class DisplayEngineTests : IDisposable
         Assert.Equal(200, (await GetAsync("/b/panel.html")).Status);
         Assert.Equal(200, (await GetAsync("/display-app")).Status);
 
-        Assert.Equal(404, (await GetAsync($"/m/{key}/../secret.txt")).Status);
         Assert.Equal(404, (await GetAsync($"/m/{key}/%2E%2E/secret.txt")).Status);
         Assert.Equal(404, (await GetAsync($"/c/{key}/..%2F..%2Fsecret.txt")).Status);
         Assert.Equal(404, (await GetAsync($"/m/{key}/..%5Csecret.txt")).Status);

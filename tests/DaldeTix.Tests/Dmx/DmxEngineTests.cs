@@ -153,6 +153,27 @@ public class DmxEngineTests
         Assert.Equal(0, a.Bild(5)[1]);
     }
 
+    /// <summary>Reset values that add a fixture while a frame reads them, as the settings page edits the show
+    /// on its own thread while the frame loop runs.</summary>
+    private sealed class Bearbeitet(DmxSettings s) : Dictionary<string, double>, IReadOnlyDictionary<string, double>
+    {
+        bool IReadOnlyDictionary<string, double>.TryGetValue(string key, out double value)
+        {
+            if (s.FindFixture("New") is null)
+                s.Fixtures.Add(new DmxFixture { Name = "New", Address = 9, Channels = DmxFixtureTypes.ChannelsOf(DmxFixtureTypes.Dimmer) });
+            return TryGetValue(key, out value);
+        }
+    }
+
+    [Fact]
+    public void A_frame_that_meets_the_fixtures_being_edited_is_skipped_and_the_next_one_sent()
+    {
+        var a = new Aufbau();
+        a.Licht.Settings.Reset.Values = new Bearbeitet(a.Licht.Settings);
+        Assert.Empty(a.Bild(0));
+        Assert.Equal(9, a.Bild(0).Length);
+    }
+
     [Theory]
     [InlineData(DmxOutputKind.ArtNet)]
     [InlineData(DmxOutputKind.Sacn)]

@@ -111,11 +111,14 @@ public sealed class ShellyTests
         {
             Name = "Lamp", Host = "127.0.0.1:" + port, Generation = 2, Outputs = [new ShellyOutput { Key = "switch:0" }],
         };
+        var reported = new ConcurrentQueue<bool?>();
+        engine.StatusChanged += (_, name) => reported.Enqueue(engine.IsOnline(name));
         engine.Update(new ShellySettings { Enabled = true, Devices = [device] });
         engine.Start();
 
         engine.Send(new ShellyCommand("Lamp", "switch:0", ShellyCommandKind.On));
-        await WaitUntil(() => engine.IsOnline("Lamp") == false, "offline");
+        // The log line is written before the event is raised.
+        await WaitUntil(() => reported.Contains(false), "offline reported");
         Assert.Contains(log.Lines, l => l.Contains("not reachable"));
 
         await using var stub = new ShellyDeviceServer(port, 2, "switch:0");
@@ -123,7 +126,7 @@ public sealed class ShellyTests
         now += ShellyEngine.RetryInterval;
 
         await WaitUntil(() => stub.Outputs["switch:0"].On, "delivery after coming back");
-        await WaitUntil(() => engine.IsOnline("Lamp") == true, "online");
+        await WaitUntil(() => reported.Contains(true), "back online reported");
         Assert.Contains(log.Lines, l => l.Contains("reachable again"));
     }
 
@@ -137,7 +140,8 @@ public sealed class ShellyTests
         await WaitUntil(() => engine.IsOn("Lamp", "switch:0") == false, "first poll");
 
         stub.Outputs["switch:0"].On = true;
-        now += ShellyEngine.PollInterval + TimeSpan.FromSeconds(1);
+        // Past the next poll whichever clock the first poll was scheduled by.
+        now = DateTime.UtcNow + ShellyEngine.PollInterval + TimeSpan.FromSeconds(1);
 
         await WaitUntil(() => engine.IsOn("Lamp", "switch:0") == true, "poll");
     }
