@@ -20,6 +20,12 @@ public sealed class RuleEngine
 
     public List<Rule> Rules { get; } = new();
 
+    /// <summary>
+    /// The show's reset list (<see cref="PanelSet.ResetList"/>), handed in by the host: every reset
+    /// runs its actions once. It is no rule of <see cref="Rules"/>.
+    /// </summary>
+    public Rule? ResetList { get; set; }
+
     public GameState State { get; } = new();
 
     /// <summary>
@@ -125,12 +131,15 @@ public sealed class RuleEngine
 
         // The context is built only when something matches; nested raises run at depth + 1 with
         // the token each action passes.
-        var context = new RuleContext(State, _audio, _outputs, _log, async (e, ct) => await RaiseAsync(e, depth + 1, ct), SetOutput, Dmx, Shelly, Display);
+        var context = Kontext(depth);
 
         // The matching rules run concurrently; each rule's own actions still run one after
         // another.
         await Task.WhenAll(matching.Select(r => RunAsync(r, context.Fuer(r, gameEvent), cancellationToken)).ToList());
     }
+
+    private RuleContext Kontext(int depth) =>
+        new(State, _audio, _outputs, _log, async (e, ct) => await RaiseAsync(e, depth + 1, ct), SetOutput, Dmx, Shelly, Display);
 
     /// <summary>
     /// An invoked rule is picked by object if the event carries one, otherwise
@@ -451,7 +460,7 @@ public sealed class RuleEngine
     /// <summary>
     /// RESET: cancels the running pass, switches off every output that has no
     /// setting, resets the state, applies the output defaults, rearms every
-    /// trigger and then raises <see cref="GameReset"/>.
+    /// trigger, runs the <see cref="ResetList"/> and then raises <see cref="GameReset"/>.
     /// </summary>
     public async Task ResetAsync(CancellationToken cancellationToken = default)
     {
@@ -486,6 +495,9 @@ public sealed class RuleEngine
         State.IsResetting = true;
         try
         {
+            // The reset list puts the room back on top of the defaults, before the rules hear of the reset.
+            if (ResetList is { } liste)
+                await RunAsync(liste, Kontext(0).Fuer(liste, new GameReset()), ImDurchlauf(cancellationToken));
             await RaiseAsync(new GameReset(), cancellationToken);
         }
         finally

@@ -118,8 +118,13 @@ public sealed partial class GameService
     /// <summary>Die Kapitel der Show.</summary>
     public LogicSettings Logic { get; private set; } = new();
 
-    /// <summary>Die Panels des Gamemasters, je Kapitel.</summary>
-    public PanelSet Panels { get; private set; } = new();
+    /// <summary>Die Panels des Gamemasters, je Kapitel; ihre Reset-Liste geht an die Regelmaschine.</summary>
+    public PanelSet Panels
+    {
+        get => _panels;
+        private set { _panels = value; Engine.ResetList = value.ResetList; }
+    }
+    private PanelSet _panels = new();
 
     public bool IsRunning => State.IsRunning;
     public bool IsProlog => State.IsInProlog;

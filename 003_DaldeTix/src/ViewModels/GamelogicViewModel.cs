@@ -24,7 +24,7 @@ public sealed class GamelogicViewModel : INotifyPropertyChanged
         AddChapterCommand = new RelayCommand(_ => KapitelHinzufuegen());
         RemoveChapterCommand = new RelayCommand(_ => KapitelEntfernen(), _ => _kapitel is { IsFixed: false });
         AddRuleCommand = new RelayCommand(_ => RegelHinzufuegen(), _ => _kapitel != null);
-        RemoveRuleCommand = new RelayCommand(_ => RegelEntfernen(), _ => _regel != null);
+        RemoveRuleCommand = new RelayCommand(_ => RegelEntfernen(), _ => _regel is { IsResetList: false });
         Merker = new MerkerBearbeiter(this);
         Laden();
     }
@@ -132,6 +132,8 @@ public sealed class GamelogicViewModel : INotifyPropertyChanged
         SelectedRule = null;
         PanelNeu();
         if (_kapitel == null) return;
+        // Die Reset-Liste steht als eigener Block bei Global.
+        if (_kapitel.IsAlways) Rules.Add(new RuleViewModel(Panels.ResetList, this));
         // Regeln ohne Kapitel gelten überall; sie stehen bei Global.
         foreach (var r in AlleRegeln.Where(r => Gleich(r.ChapterName, _kapitel.Name)
                      || (_kapitel.IsAlways && string.IsNullOrEmpty(r.ChapterName))))
@@ -218,7 +220,13 @@ public sealed class GamelogicViewModel : INotifyPropertyChanged
         finally { liste[i] = jetzt; }
     }
 
-    internal void Nachtragen(string was, Rule jetzt, string stand) => Nachtragen(was, AlleRegeln, jetzt, stand);
+    internal void Nachtragen(string was, Rule jetzt, string stand)
+    {
+        if (jetzt != Panels.ResetList) { Nachtragen(was, AlleRegeln, jetzt, stand); return; }
+        Panels.ResetList = RuleJson.Deserialize<Rule>(stand)!;
+        try { Merken(was); }
+        finally { Panels.ResetList = jetzt; }
+    }
 
     internal void RegelnSpeichern() => _game.SaveRules();
 

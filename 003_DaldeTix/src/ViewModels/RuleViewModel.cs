@@ -29,6 +29,11 @@ public sealed class RuleViewModel : INotifyPropertyChanged, IBearbeitung
 
     public Rule Model { get; }
 
+    /// <summary>The panels' reset list: only its actions are edited, and it is saved with the panels.</summary>
+    public bool IsResetList => Model == _seite.Panels.ResetList;
+
+    public bool IsRule => !IsResetList;
+
     /// <summary>Renamed: every call of the rule follows (RuleRenamer).</summary>
     public string Name
     {
@@ -118,7 +123,8 @@ public sealed class RuleViewModel : INotifyPropertyChanged, IBearbeitung
     public void Changed()
     {
         Model.NotifyChanged();
-        _seite.RegelnSpeichern();
+        if (IsResetList) _seite.PanelsSpeichern();
+        else _seite.RegelnSpeichern();
         Auffrischen();
     }
 

@@ -13,8 +13,8 @@ public class StoryFlowTests
     {
         var (engine, rec) = Recorder.Engine("Prolog", "Global", "Intro", "Hall", "Vault");
         var panels = new PanelSet();
-        panels.ResetList.Trigger = new GameResetTrigger();
         panels.ResetList.Actions.Add(new SetOutputAction { Channel = "Door", Value = true });
+        engine.ResetList = panels.ResetList;
         engine.State.OutputSettings.Settings.Add(new OutputSetting { Name = "Lamp", DefaultValue = true });
         engine.Rules.AddRange(new[]
         {
@@ -24,7 +24,6 @@ public class StoryFlowTests
             R("Hall", new ChapterFinishedTrigger(), new SetOutputAction { Channel = "HallDone" }),
             R("Vault", new InputTrigger { Channel = "Quit" }, new StopChapterAction { ChapterName = "Vault" }, new StopGameAction()),
             R("Global", new GameStoppedTrigger(), new SetOutputAction { Channel = "Stray" }),
-            panels.ResetList,
         });
 
         await engine.StartPrologAsync();
