@@ -7,6 +7,7 @@ using System.Windows.Threading;
 using DaldeTix.Core.Game;
 using DaldeTix.Core.Rules;
 using DaldeTix.Transport.Devices;
+using Newtonsoft.Json.Linq;
 
 namespace DaldeTix.Services;
 
@@ -212,6 +213,7 @@ public sealed partial class GameService
         Variables.ResetToDefaults();
         if (Lesen<OutputMap>(OutputsFile) is { } ausgaenge) OutputSettings.Settings = ausgaenge.Settings;
         var geraete = Lesen<Geraetedatei>(DevicesFile) ?? new();
+        AlteArtenMerken(geraete.Channels, Lesen<JObject>(DevicesFile));
         Devices.Load(geraete.Devices, geraete.Channels);
         Logic = Lesen<LogicSettings>(LogicFile) ?? new();
         Panels = Lesen<PanelSet>(PanelsFile) ?? new();
@@ -252,6 +254,17 @@ public sealed partial class GameService
     {
         State.ChapterOrder.Clear();
         State.ChapterOrder.AddRange(Logic.Chapters.Select(c => c.Name));
+    }
+
+    /// <summary>
+    /// Ein Kanal, der in der Datei keine Art trägt (eine ältere Show), bekommt sie in
+    /// DeviceService.Load von seinem Port.
+    /// </summary>
+    private static void AlteArtenMerken(List<ChannelSettings> kanaele, JObject? datei)
+    {
+        var gelesen = (datei?.GetValue("Channels", StringComparison.OrdinalIgnoreCase) as JArray)?.ToList() ?? [];
+        for (var i = 0; i < kanaele.Count && i < gelesen.Count; i++)
+            kanaele[i].KindFromOldFile = gelesen[i] is JObject k && k.GetValue("Kind", StringComparison.OrdinalIgnoreCase) is null;
     }
 
     private Geraetedatei Geraetestand() => new() { Devices = Devices.Devices.ToList(), Channels = Devices.Channels.ToList() };

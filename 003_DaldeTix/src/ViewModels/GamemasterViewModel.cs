@@ -16,6 +16,8 @@ public sealed class GamemasterViewModel : INotifyPropertyChanged
 {
     private readonly GameService _game = GameService.Current;
     private string _panelStand = string.Empty, _kapitelStand = string.Empty;
+    private List<Rule> _regelnStand = [];
+    private PanelSet? _panelsStand;
     private string _status = string.Empty, _zeit = string.Empty, _laufend = string.Empty, _hardware = string.Empty;
 
     public GamemasterViewModel()
@@ -86,9 +88,12 @@ public sealed class GamemasterViewModel : INotifyPropertyChanged
 
         var offen = OffeneKapitel().ToList();
         var panelStand = string.Join("|", offen);
-        if (panelStand != _panelStand)
+        // Rückgängig und Wiederholen ersetzen die Regeln oder die Panels; die Buttons hängen an ihrer Regel.
+        if (panelStand != _panelStand || _panelsStand != _game.Panels || !_regelnStand.SequenceEqual(_game.Rules))
         {
             _panelStand = panelStand;
+            _panelsStand = _game.Panels;
+            _regelnStand = _game.Rules.ToList();
             Panels.Clear();
             foreach (var name in offen)
                 Panels.Add(new PanelViewModel(name, _game.Panels.Entries(name, _game.Rules).Select(Stueck).ToList()));
