@@ -33,8 +33,12 @@ public static class ShowDatei
             File.WriteAllText(Zeiger, value ?? string.Empty);
             _aktuell = value;
             _gelesen = true;
+            OrtGesetzt?.Invoke();
         }
     }
+
+    /// <summary>Die offene Show wurde gesetzt (Speichern, Öffnen, Neu); ihre Ablage kann jetzt woanders liegen.</summary>
+    public static event Action? OrtGesetzt;
 
     private static string? _aktuell;
     private static bool _gelesen;

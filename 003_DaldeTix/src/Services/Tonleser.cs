@@ -16,19 +16,20 @@ internal static class Tonleser
     };
 
     /// <summary>Die Quelle in Kanälen und Abtastrate von <paramref name="ziel"/>.</summary>
-    public static ISampleProvider AufFormat(ISampleProvider quelle, WaveFormat ziel)
+    /// <param name="maske">Die Lautsprecher der Quelle (Kanalmaske der Datei); ohne sie die übliche für ihre Kanalzahl.</param>
+    public static ISampleProvider AufFormat(ISampleProvider quelle, WaveFormat ziel, int? maske = null)
     {
         if (quelle.WaveFormat.Channels != ziel.Channels)
-            quelle = new Kanalwandler(quelle, ziel.Channels);
+            quelle = new Kanalwandler(quelle, ziel.Channels, maske ?? Tonausgang.Ueblich(quelle.WaveFormat.Channels));
         if (quelle.WaveFormat.SampleRate != ziel.SampleRate)
             quelle = new WdlResamplingSampleProvider(quelle, ziel.SampleRate);
         return quelle;
     }
 
     /// <summary>
-    /// Verteilt die Kanäle (WAVE-Folge FL FR FC LFE BL BR SL SR) auf eine andere Kanalzahl: Mono auf
-    /// links und rechts, Mehrkanal nach Stereo heruntergemischt (Mitte und hinten je 0,707), sonst
-    /// Kanal für Kanal, fehlende still.
+    /// Verteilt die Kanäle auf eine andere Kanalzahl: Mono auf links und rechts, Mehrkanal nach
+    /// Stereo je nach Lautsprecher der Maske heruntergemischt (Mitte auf beide, hinten und seitlich je
+    /// 0,707, LFE nicht), sonst Kanal für Kanal, fehlende still.
     /// </summary>
     private sealed class Kanalwandler : ISampleProvider
     {
@@ -37,7 +38,7 @@ internal static class Tonleser
         private readonly float[,] _matrix;   // [Ziel, Quelle]
         private float[] _puffer = Array.Empty<float>();
 
-        public Kanalwandler(ISampleProvider quelle, int kanaele)
+        public Kanalwandler(ISampleProvider quelle, int kanaele, int maske)
         {
             _quelle = quelle;
             WaveFormat = WaveFormat.CreateIeeeFloatWaveFormat(quelle.WaveFormat.SampleRate, kanaele);
@@ -47,13 +48,28 @@ internal static class Tonleser
                 for (var z = 0; z < Math.Min(kanaele, 2); z++) _matrix[z, 0] = 1;
             else if (kanaele == 2 && von > 2)
             {
-                _matrix[0, 0] = 1; _matrix[1, 1] = 1;
-                _matrix[0, 2] = Halb; _matrix[1, 2] = Halb;
-                for (var q = 4; q < von; q++) _matrix[(q - 4) % 2, q] = Halb;
+                // Der q-te Kanal ist der Lautsprecher des q-ten gesetzten Bits der Maske.
+                var bit = 1u;
+                for (var q = 0; q < von; q++, bit <<= 1)
+                {
+                    while (bit != 0 && ((uint)maske & bit) == 0) bit <<= 1;
+                    (_matrix[0, q], _matrix[1, q]) = Anteile(bit);
+                }
             }
             else
                 for (var k = 0; k < Math.Min(kanaele, von); k++) _matrix[k, k] = 1;
         }
+
+        /// <summary>Links und rechts für einen Lautsprecher der WAVE-Maske: vorn voll, hinten und seitlich 0,707, die Mitte auf beide.</summary>
+        private static (float, float) Anteile(uint lautsprecher) => lautsprecher switch
+        {
+            0x1 or 0x40 or 0x1000 => (1, 0),                            // FL, FLC, TFL
+            0x2 or 0x80 or 0x4000 => (0, 1),                            // FR, FRC, TFR
+            0x10 or 0x200 or 0x8000 => (Halb, 0),                       // BL, SL, TBL
+            0x20 or 0x400 or 0x20000 => (0, Halb),                      // BR, SR, TBR
+            0x4 or 0x100 or 0x800 or 0x2000 or 0x10000 => (Halb, Halb), // FC, BC, TC, TFC, TBC
+            _ => (0, 0),                                                // LFE, oder kein Lautsprecher
+        };
 
         public WaveFormat WaveFormat { get; }
 
