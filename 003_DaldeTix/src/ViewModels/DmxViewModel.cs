@@ -300,13 +300,14 @@ public sealed class DmxViewModel : INotifyPropertyChanged
         set => Ausgang("Changed the network interface", () => S.NetworkInterface = (value ?? string.Empty).Trim());
     }
 
-    public UsbAdapterOption? SelectedUsbAdapter
+    /// <summary>The chosen adapter; the drop-down keeps it through Wertwahl, also when the list is read again.</summary>
+    public string UsbSerial
     {
-        get => UsbAdapters.FirstOrDefault(a => string.Equals(a.Value, S.UsbSerial, StringComparison.OrdinalIgnoreCase));
+        get => S.UsbSerial;
         set
         {
-            if (value is null || string.Equals(value.Value, S.UsbSerial, StringComparison.OrdinalIgnoreCase)) return;
-            Ausgang("Changed the USB DMX adapter", () => S.UsbSerial = value.Value);
+            if (value is null || value == S.UsbSerial) return;
+            Ausgang("Changed the USB DMX adapter", () => S.UsbSerial = value);
         }
     }
 
@@ -330,11 +331,10 @@ public sealed class DmxViewModel : INotifyPropertyChanged
         UsbAdapters.Add(new UsbAdapterOption(string.Empty, "The first adapter found"));
         foreach (var a in gefunden)
             UsbAdapters.Add(new UsbAdapterOption(a.Serial, a.Label));
-        if (!string.IsNullOrWhiteSpace(S.UsbSerial) && SelectedUsbAdapter is null)
+        if (!string.IsNullOrWhiteSpace(S.UsbSerial) && UsbAdapters.All(a => a.Value != S.UsbSerial))
             UsbAdapters.Add(new UsbAdapterOption(S.UsbSerial, UsbProSink.LabelOf(S.UsbSerial) + " (not connected)"));
         UsbProblem = fehler;
         Melde(nameof(UsbProblem));
-        Melde(nameof(SelectedUsbAdapter));
     }
 
     public string? UsbProblem { get; private set; }
