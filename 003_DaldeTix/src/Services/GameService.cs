@@ -212,8 +212,9 @@ public sealed partial class GameService
         if (Lesen<List<VariableDefinition>>(VariablesFile) is { } merker) Variables.Definitions.AddRange(merker);
         Variables.ResetToDefaults();
         if (Lesen<OutputMap>(OutputsFile) is { } ausgaenge) OutputSettings.Settings = ausgaenge.Settings;
-        var geraete = Lesen<Geraetedatei>(DevicesFile) ?? new();
-        AlteArtenMerken(geraete.Channels, Lesen<JObject>(DevicesFile));
+        var geraete = Lesen<Geraetedatei>(DevicesFile);
+        if (geraete != null) AlteArtenMerken(geraete.Channels, Lesen<JObject>(DevicesFile));
+        geraete ??= new();
         Devices.Load(geraete.Devices, geraete.Channels);
         Logic = Lesen<LogicSettings>(LogicFile) ?? new();
         Panels = Lesen<PanelSet>(PanelsFile) ?? new();
