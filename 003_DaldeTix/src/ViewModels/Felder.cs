@@ -77,13 +77,13 @@ public sealed class Feld : INotifyPropertyChanged
     public bool IsEnum => _p.PropertyType.IsEnum;
     public bool IsText => !IsBool && !IsEnum;
     public bool IsFreiText => IsText && Vorschlaege == null && !IsMerkerwert;
+    public bool HatVorschlaege => IsText && Vorschlaege != null;
 
     /// <summary>Der Wert eines Merkers: die Seite zeigt ihn, wie die Art des Merkers es verlangt.</summary>
     public bool IsMerkerwert => _p.Name == "Value" && _model is SetVariableAction or VariableCondition or VariableTrigger;
 
     /// <summary>Das Modell; sein Merker (<c>Variable</c>) meldet, wenn er wechselt.</summary>
     public object Model => _model;
-    public bool HatVorschlaege => IsText && Vorschlaege != null;
 
     public Array? Choices => IsEnum ? Enum.GetValues(_p.PropertyType) : null;
 
