@@ -15,9 +15,8 @@ namespace DaldeTix.ViewModels;
 public sealed class GamemasterViewModel : INotifyPropertyChanged
 {
     private readonly GameService _game = GameService.Current;
-    private string _panelStand = string.Empty, _kapitelStand = string.Empty;
-    private List<Rule> _regelnStand = [];
-    private PanelSet? _panelsStand;
+    private string? _panelStand;
+    private string _kapitelStand = string.Empty;
     private string _status = string.Empty, _zeit = string.Empty, _laufend = string.Empty, _hardware = string.Empty;
 
     public GamemasterViewModel()
@@ -59,10 +58,20 @@ public sealed class GamemasterViewModel : INotifyPropertyChanged
     public void Beobachten(bool an)
     {
         _game.StateChanged -= Geaendert;
-        if (an) _game.StateChanged += Geaendert;
+        _game.Undo.Restored -= Zurueckgeholt;
+        if (!an) return;
+        _game.StateChanged += Geaendert;
+        _game.Undo.Restored += Zurueckgeholt;
     }
 
     private void Geaendert(object? sender, EventArgs e) => Aktualisieren();
+
+    /// <summary>Rückgängig und Wiederholen ersetzen die Regeln und Panels; die Buttons hängen an ihrer Regel.</summary>
+    private void Zurueckgeholt(object? sender, EventArgs e)
+    {
+        _panelStand = null;
+        Aktualisieren();
+    }
 
     /// <summary>Liest den Stand neu; gebaut wird nur neu, was sich in seiner Form geändert hat.</summary>
     public void Aktualisieren()
@@ -88,12 +97,9 @@ public sealed class GamemasterViewModel : INotifyPropertyChanged
 
         var offen = OffeneKapitel().ToList();
         var panelStand = string.Join("|", offen);
-        // Rückgängig und Wiederholen ersetzen die Regeln oder die Panels; die Buttons hängen an ihrer Regel.
-        if (panelStand != _panelStand || _panelsStand != _game.Panels || !_regelnStand.SequenceEqual(_game.Rules))
+        if (panelStand != _panelStand)
         {
             _panelStand = panelStand;
-            _panelsStand = _game.Panels;
-            _regelnStand = _game.Rules.ToList();
             Panels.Clear();
             foreach (var name in offen)
                 Panels.Add(new PanelViewModel(name, _game.Panels.Entries(name, _game.Rules).Select(Stueck).ToList()));
