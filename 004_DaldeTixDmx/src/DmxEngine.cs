@@ -268,6 +268,7 @@ public sealed class DmxEngine : IDmxController, IDisposable
         {
             var hell = Helligkeit(lampe, jetzt) * master;
             _helligkeit[lampe.Name] = _arbeitslicht ? 1 : hell;
+            var skala = lampe.HasIntensity ? 1 : hell;
             for (var k = 0; k < lampe.Channels.Count; k++)
             {
                 var stelle = lampe.Address - 1 + k;
@@ -280,7 +281,7 @@ public sealed class DmxEngine : IDmxController, IDisposable
                 else if (kanal.Role == DmxChannelRole.Intensity)
                     anteil = hell;
                 else
-                    anteil = Wert(lampe, kanal).Wert(jetzt) / 100 * (lampe.HasIntensity ? 1 : hell);
+                    anteil = Wert(lampe, kanal).Wert(jetzt) / 100 * skala;
                 _bild[stelle] = (byte)Math.Round(Math.Clamp(anteil, 0, 1) * 255);
             }
         }
@@ -293,10 +294,8 @@ public sealed class DmxEngine : IDmxController, IDisposable
         foreach (var lauf in _laeufe.Where(l => DmxSettings.Gleich(l.Lampe, lampe.Name)))
         {
             var e = Settings.FindEffect(lauf.Effekt)!;
-            var eigen = EffectMath.SeedOf(lampe.Name);
-            var geteilt = EffectMath.SeedOf(lauf.Ziel);
-            var seed = e.Kind == DmxEffectKind.Flicker && e.Locked ? geteilt : eigen;
-            var wert = EffectMath.Value(e, lauf.Index, lauf.Anzahl, seed, geteilt, jetzt - lauf.Start);
+            var seed = e.Kind == DmxEffectKind.Flicker && e.Locked ? lauf.GeteiltSeed : lauf.EigenSeed;
+            var wert = EffectMath.Value(e, lauf.Index, lauf.Anzahl, seed, lauf.GeteiltSeed, jetzt - lauf.Start);
             // A hit lands on top of the level, unless it ignores the level.
             var ziel = e.IsHit && !e.IgnoreLevel ? Math.Min(1, hell + wert) : wert;
             hell += (ziel - hell) * lauf.Gewicht(jetzt, e);
@@ -366,6 +365,9 @@ public sealed class DmxEngine : IDmxController, IDisposable
         public int Index { get; } = index;
         public int Anzahl { get; } = anzahl;
         public double Start { get; } = start;
+        /// <summary>The seeds of the fixture and of the target, fixed for the run.</summary>
+        public int EigenSeed { get; } = EffectMath.SeedOf(lampe);
+        public int GeteiltSeed { get; } = EffectMath.SeedOf(ziel);
         private double? _ende;
         private double _auslauf;
 
