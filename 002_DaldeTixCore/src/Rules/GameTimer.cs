@@ -75,8 +75,10 @@ public sealed class GameTimer
     {
         if (!IsRunning || delta <= TimeSpan.Zero) return false;
         // Whole seconds before and after let callers redraw only when the shown second changes,
-        // or when the timer has just run out (the last second already shows 0 on a countdown).
+        // or when the timer has just run out (the last second already shows 0 on a countdown),
+        // whether it stops there or runs on past the end.
         var before = (long)Display.TotalSeconds;
+        var warVorbei = HasFinished;
         SetElapsed(_elapsed + delta);
         var after = (long)Display.TotalSeconds;
 
@@ -85,7 +87,7 @@ public sealed class GameTimer
         else if (!CountsDown && !AllowAboveDuration && _elapsed >= Duration)
             IsRunning = false;
 
-        return before != after || !IsRunning;
+        return before != after || HasFinished != warVorbei || !IsRunning;
     }
 
     /// <summary>

@@ -35,6 +35,16 @@ public class TimerAndVariableTests
         Assert.Equal(new[] { "out Warn True", "out Warn True", "out End True" }, rec.Calls);
         Assert.False(engine.State.Timer.IsRunning);
         Assert.Equal("00:00:00", engine.State.Timer.DisplayText);
+
+        // A countdown that runs on past the end reaches the rule on the tick that crosses it too.
+        var (weiter, rec2) = Recorder.Engine();
+        new TimerSettings { DurationMinutes = 1, CountDown = true }.ApplyTo(weiter.State.Timer);
+        weiter.Rules.Add(R(new TimerFinishedTrigger(), "End"));
+        await weiter.StartGameAsync();
+        await weiter.TickAsync(TimeSpan.FromSeconds(59.5));
+        await weiter.TickAsync(TimeSpan.FromSeconds(0.6));
+        Assert.Equal(new[] { "out End True" }, rec2.Calls);
+        Assert.True(weiter.State.Timer.IsRunning);
     }
 
     [Fact]
