@@ -495,10 +495,12 @@ public sealed class RuleEngine
         State.IsResetting = true;
         try
         {
+            var lauf = ImDurchlauf(cancellationToken);
+            var reset = new GameReset();
             // The reset list puts the room back on top of the defaults, before the rules hear of the reset.
             if (ResetList is { } liste)
-                await RunAsync(liste, Kontext(0).Fuer(liste, new GameReset()), ImDurchlauf(cancellationToken));
-            await RaiseAsync(new GameReset(), cancellationToken);
+                await RunAsync(liste, Kontext(0).Fuer(liste, reset), lauf);
+            await RaiseAsync(reset, 0, lauf);
         }
         finally
         {
