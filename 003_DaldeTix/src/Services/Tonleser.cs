@@ -19,12 +19,16 @@ internal static class Tonleser
     /// <param name="maske">Die Lautsprecher der Quelle (Kanalmaske der Datei); ohne sie die übliche für ihre Kanalzahl.</param>
     public static ISampleProvider AufFormat(ISampleProvider quelle, WaveFormat ziel, int? maske = null)
     {
+        // Umgerechnet wird bei den wenigeren Kanälen: vor dem Verteilen auf mehr, nach dem Mischen auf weniger.
+        var mehr = quelle.WaveFormat.Channels < ziel.Channels;
+        if (mehr) quelle = AufRate(quelle, ziel.SampleRate);
         if (quelle.WaveFormat.Channels != ziel.Channels)
             quelle = new Kanalwandler(quelle, ziel.Channels, maske ?? Tonausgang.Ueblich(quelle.WaveFormat.Channels));
-        if (quelle.WaveFormat.SampleRate != ziel.SampleRate)
-            quelle = new WdlResamplingSampleProvider(quelle, ziel.SampleRate);
-        return quelle;
+        return mehr ? quelle : AufRate(quelle, ziel.SampleRate);
     }
+
+    private static ISampleProvider AufRate(ISampleProvider quelle, int rate) =>
+        quelle.WaveFormat.SampleRate == rate ? quelle : new WdlResamplingSampleProvider(quelle, rate);
 
     /// <summary>
     /// Verteilt die Kanäle auf eine andere Kanalzahl: Mono auf links und rechts, Mehrkanal nach
