@@ -145,16 +145,11 @@ public sealed partial class GameService
         ZustandGeaendert();
     }
 
-    private void ZustandGeaendert()
+    private void ZustandGeaendert() => AufOberflaeche(() =>
     {
-        if (_oberflaeche is { } d && !d.CheckAccess())
-        {
-            d.BeginInvoke(ZustandGeaendert);
-            return;
-        }
         Display.PublishState(State);
         StateChanged?.Invoke(this, EventArgs.Empty);
-    }
+    });
 
     /// <summary>Ein Kanal heißt anders: alle Regeln und Panels ziehen nach.</summary>
     /// <returns>Wie viele Stellen umgestellt wurden.</returns>
@@ -235,11 +230,8 @@ public sealed partial class GameService
 
     public void SaveOutputSettings() => Schreiben(OutputsFile, OutputSettings);
 
-    public void SaveDevices()
-    {
-        Schreiben(DevicesFile, Geraetestand());
-        PickLists.Current.RefreshChannels();
-    }
+    /// <summary>Die Kanal-Auswahllisten folgen den Geräten selbst (DevicesChanged).</summary>
+    public void SaveDevices() => Schreiben(DevicesFile, Geraetestand());
 
     public void SaveLogic()
     {

@@ -184,10 +184,9 @@ public sealed class DmxViewModel : INotifyPropertyChanged
 
     internal void Meldung(string? text) => Message = text;
 
-    /// <summary>The names others choose from (rules, scenes, group members) follow the page.</summary>
+    /// <summary>The names scenes and group members choose from follow the page (saving refreshed the rules' pick list).</summary>
     internal void ZieleNachAussen()
     {
-        PickLists.Current.RefreshDmx();
         foreach (var s in Scenes) s.ZieleAuffrischen();
         Melde(nameof(TargetNames));
         Melde(nameof(EffectNames));
@@ -622,7 +621,6 @@ public sealed class DmxViewModel : INotifyPropertyChanged
         Scenes.Add(zeile);
         SelectedScene = zeile;
         Speichern();
-        PickLists.Current.RefreshDmx();
     }
 
     private void SzeneLoeschen(DmxSceneItem? szene)
@@ -633,7 +631,6 @@ public sealed class DmxViewModel : INotifyPropertyChanged
         Scenes.Remove(szene);
         SelectedScene = Scenes.FirstOrDefault();
         Speichern();
-        PickLists.Current.RefreshDmx();
     }
 
     internal bool RenameScene(DmxSceneItem szene, string? neu)
@@ -650,7 +647,6 @@ public sealed class DmxViewModel : INotifyPropertyChanged
         szene.Model.Name = neu;
         RegelnNachfuehren(DmxRenamer.RenameScene(_game.Rules, alt, neu));
         Speichern();
-        PickLists.Current.RefreshDmx();
         return true;
     }
 

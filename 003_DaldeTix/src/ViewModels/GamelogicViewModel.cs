@@ -230,10 +230,9 @@ public sealed class GamelogicViewModel : INotifyPropertyChanged
 
     internal void RegelnSpeichern() => _game.SaveRules();
 
-    /// <summary>Names changed: pick lists and every rule's findings refreshed.</summary>
+    /// <summary>Names changed: every rule's findings refreshed (saving the rules refreshes their pick list).</summary>
     internal void RegelnNeuGeprueft()
     {
-        PickLists.Current.RefreshRuleNames(AlleRegeln);
         foreach (var r in Rules) r.Auffrischen();
     }
 

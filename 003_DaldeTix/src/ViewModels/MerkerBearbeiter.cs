@@ -70,7 +70,6 @@ public sealed class MerkerBearbeiter : INotifyPropertyChanged
     internal void Speichern()
     {
         _seite.VariablenSpeichern();
-        PickLists.Current.RefreshVariableNames(Definitionen);
         _seite.RegelnNeuGeprueft();
         // Umbenannte Merker und Optionen stehen auch im Panel.
         _seite.PanelNeu();
