@@ -908,7 +908,7 @@ public sealed partial class DisplayEngine : IDisplayController, IDisposable
     private static string MediaUrl(DisplayDevice device, string file) =>
         "/m/" + device.Key + "/" + EscapePath(file.Replace('\\', '/').Trim('/'));
 
-    private static string EscapePath(string path) =>
+    internal static string EscapePath(string path) =>
         string.Join('/', path.Split('/').Select(Uri.EscapeDataString));
 
     private sealed record Snapshot(int Port, DisplayDevice[] Displays);

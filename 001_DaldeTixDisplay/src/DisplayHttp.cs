@@ -90,8 +90,7 @@ internal static class DisplayHttp
     /// <summary>Sends the browser on to another address in this server.</summary>
     public static async Task RedirectAsync(Stream stream, string location, CancellationToken ct)
     {
-        var escaped = string.Join('/', location.Split('/').Select(Uri.EscapeDataString));
-        var header = $"HTTP/1.1 301 Moved Permanently\r\nLocation: {escaped}\r\nContent-Length: 0\r\nConnection: close\r\n\r\n";
+        var header = $"HTTP/1.1 301 Moved Permanently\r\nLocation: {DisplayEngine.EscapePath(location)}\r\nContent-Length: 0\r\nConnection: close\r\n\r\n";
         await stream.WriteAsync(Encoding.ASCII.GetBytes(header), ct);
         await stream.FlushAsync(ct);
     }
