@@ -48,7 +48,10 @@ public sealed class DmxEffectItem : DmxZeile
         }
     }
 
-    public string KindText => Model.Kind switch
+    public string KindText => TextOf(Model.Kind);
+
+    /// <summary>How the page names an effect kind.</summary>
+    internal static string TextOf(DmxEffectKind kind) => kind switch
     {
         DmxEffectKind.Hit => "Hit (one-shot)",
         DmxEffectKind.Noise => "Perlin noise",

@@ -24,12 +24,7 @@ public sealed class DmxViewModel : INotifyPropertyChanged
 
     /// <summary>The effect kinds a dropdown can offer, labelled as the effect row shows them.</summary>
     public static IReadOnlyList<Option<DmxEffectKind>> EffectKinds { get; } =
-        Enum.GetValues<DmxEffectKind>().Select(k => new Option<DmxEffectKind>(k, k switch
-        {
-            DmxEffectKind.Hit => "Hit (one-shot)",
-            DmxEffectKind.Noise => "Perlin noise",
-            var weitere => weitere.ToString(),
-        })).ToList();
+        Enum.GetValues<DmxEffectKind>().Select(k => new Option<DmxEffectKind>(k, DmxEffectItem.TextOf(k))).ToList();
 
     public static IReadOnlyList<Option<DmxChaseDirection>> Directions { get; } =
         Enum.GetValues<DmxChaseDirection>().Select(d => new Option<DmxChaseDirection>(d, d.ToString())).ToList();
