@@ -35,7 +35,8 @@ public static class Absturzschutz
         try
         {
             File.AppendAllText(Datei, $"{DateTime.Now:yyyy-MM-dd HH:mm:ss} {art}: {fehler}\n\n");
-            GameService.Current.WriteLog($"{art}: {fehler?.Message}");
+            // Ins Protokoll nur, wenn das Spiel schon steht: GameService.Current baute sonst hier erst alles.
+            if (GameService.IstGebaut) GameService.Current.WriteLog($"{art}: {fehler?.Message}");
         }
         catch (Exception) { /* festhalten darf nie selbst abstürzen */ }
     }
