@@ -43,7 +43,7 @@ public sealed class Tonmischer
     {
         var einstellung = Tonwahl.Einstellung;
         var wahl = Tonwahl.Gewaehlt(einstellung, Tonwahl.Geraete());
-        var gewollt = wahl is { Kanaele: > 2 and <= 8 } ? wahl.Kanaele : 2;
+        var gewollt = Tonwahl.Spielkanaele(wahl);
         Tonwahl.Uebernommen = (einstellung.DeviceId ?? string.Empty, gewollt);
 
         WaveFormat format = WaveFormat.CreateIeeeFloatWaveFormat(48000, 2);

@@ -168,7 +168,10 @@ public static class Tonwahl
     /// <summary>Ob die geänderte Einstellung noch aussteht: das übernommene Gerät oder seine Kanalzahl weicht von der Wahl ab.</summary>
     public static bool StehtAus(Toneinstellung einstellung, IReadOnlyList<Tongeraet> geraete)
         => Uebernommen is { } uebernommen
-           && (uebernommen.Geraet != (einstellung.DeviceId ?? string.Empty) || Gewaehlt(einstellung, geraete) is { } wahl && uebernommen.Kanaele != (wahl.Kanaele > 2 && wahl.Kanaele <= 8 ? wahl.Kanaele : 2));
+           && (uebernommen.Geraet != (einstellung.DeviceId ?? string.Empty) || Gewaehlt(einstellung, geraete) is { } wahl && uebernommen.Kanaele != Spielkanaele(wahl));
+
+    /// <summary>Mit wie vielen Kanälen auf dem gewählten Gerät gespielt wird: seine bis 7.1, sonst Stereo.</summary>
+    internal static int Spielkanaele(Tongeraet? wahl) => wahl is { Kanaele: > 2 and <= 8 } ? wahl.Kanaele : 2;
 
     /// <summary>Die Lage hat sich geändert.</summary>
     public static event Action? Geaendert;
