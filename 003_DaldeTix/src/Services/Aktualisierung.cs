@@ -1,7 +1,6 @@
 using System.IO;
 using System.Text.Json;
 using Velopack;
-using Velopack.Locators;
 using Velopack.Sources;
 
 namespace DaldeTix.Services;
@@ -15,19 +14,8 @@ public static class Aktualisierung
     public static string Datei => Path.Combine(AppPaths.BaseFolder, "Update.json");
 
     /// <summary>Die laufende Version.</summary>
-    public static string Version
-    {
-        get
-        {
-            try
-            {
-                if (VelopackLocator.IsCurrentSet && VelopackLocator.Current.CurrentlyInstalledVersion is { } installiert)
-                    return installiert.ToString();
-            }
-            catch (Exception) { /* nicht installiert */ }
-            return typeof(Aktualisierung).Assembly.GetName().Version?.ToString(3) ?? "0.0.0";
-        }
-    }
+    public static string Version =>
+        AppPaths.InstallierteVersion ?? typeof(Aktualisierung).Assembly.GetName().Version?.ToString(3) ?? "0.0.0";
 
     /// <summary>Die eingestellte Quelle der Updates; null, wenn keine eingestellt ist.</summary>
     public static IUpdateSource? EchteQuelle()

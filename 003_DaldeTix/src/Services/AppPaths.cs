@@ -35,12 +35,15 @@ public static class AppPaths
         : BaseFolder;
 
     /// <summary>Ob DaldeTix installiert läuft (nicht aus einem Build-Ordner).</summary>
-    public static bool IstInstalliert
+    public static bool IstInstalliert => InstallierteVersion is not null;
+
+    /// <summary>Die installierte Version; null, wenn DaldeTix nicht installiert läuft.</summary>
+    public static string? InstallierteVersion
     {
         get
         {
-            try { return VelopackLocator.IsCurrentSet && VelopackLocator.Current.CurrentlyInstalledVersion is not null; }
-            catch (Exception) { return false; }
+            try { return VelopackLocator.IsCurrentSet ? VelopackLocator.Current.CurrentlyInstalledVersion?.ToString() : null; }
+            catch (Exception) { return null; }
         }
     }
 
