@@ -30,9 +30,10 @@ public static class AppPaths
     public static string DisplayContentFolder => Path.Combine(Ablage, "Display");
 
     /// <summary>Der Ordner der Dateien neben der Show: <c>Assets</c> im Showordner, ohne Show der Grundordner.</summary>
-    private static string Ablage => ShowDatei.Aktuell is { } show
-        ? Path.Combine(Path.GetDirectoryName(show)!, "Assets")
-        : BaseFolder;
+    private static string Ablage => ShowDatei.Aktuell is { } show ? AblageVon(show) : BaseFolder;
+
+    /// <summary>Der Ordner <c>Assets</c> neben einer Showdatei.</summary>
+    public static string AblageVon(string showDatei) => Path.Combine(Path.GetDirectoryName(showDatei)!, "Assets");
 
     /// <summary>Ob DaldeTix installiert läuft (nicht aus einem Build-Ordner).</summary>
     public static bool IstInstalliert => InstallierteVersion is not null;

@@ -75,11 +75,11 @@ public static class ShowDatei
         {
             // Noch am alten Ort gelesen: AppPaths zeigt bis zum Umstellen auf die bisherige Ablage.
             var alt = new[] { AppPaths.MediaFolder, AppPaths.DisplayContentFolder };
-            var neu = Path.Combine(Path.GetDirectoryName(ziel)!, "Assets");
+            var neu = AppPaths.AblageVon(ziel);
             foreach (var quelle in alt)
                 Kopieren(quelle, Path.Combine(neu, Path.GetFileName(quelle)));
         }
-        Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(ziel)!, "Assets"));
+        Directory.CreateDirectory(AppPaths.AblageVon(ziel));
         Aktuell = ziel;
     }
 
@@ -108,7 +108,7 @@ public static class ShowDatei
         ziel = Path.GetFullPath(ziel);
         var leer = new SortedDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         Schreiben(ziel, leer);
-        Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(ziel)!, "Assets"));
+        Directory.CreateDirectory(AppPaths.AblageVon(ziel));
         LokalErsetzen(leer);
         Aktuell = ziel;
     }
