@@ -63,9 +63,10 @@ public sealed class UndoHistory
         if (von.Count == 0) return null;
         var schritt = von[^1];
         von.RemoveAt(von.Count - 1);
-        nach.Add(schritt with { Teile = Stand() });
+        var jetzt = Stand();
+        nach.Add(schritt with { Teile = jetzt });
         _letzterSchluessel = null;
-        Einsetzen(schritt.Teile);
+        Einsetzen(jetzt, schritt.Teile);
         Restored?.Invoke(this, EventArgs.Empty);
         Changed?.Invoke(this, EventArgs.Empty);
         return schritt.Was;
@@ -73,11 +74,12 @@ public sealed class UndoHistory
 
     private string[] Stand() => _teile.Select(t => t.Lesen()).ToArray();
 
-    private void Einsetzen(string[] teile)
+    /// <summary>Setzt jeden Teil, der sich vom jetzigen Stand unterscheidet.</summary>
+    private void Einsetzen(string[] jetzt, string[] teile)
     {
         for (var i = 0; i < _teile.Count; i++)
         {
-            if (_teile[i].Lesen() == teile[i]) continue;
+            if (jetzt[i] == teile[i]) continue;
             try { _teile[i].Setzen(teile[i]); }
             catch (Exception ex) { _log.Write("Undo: a part could not be restored: " + ex.Message); }
         }
