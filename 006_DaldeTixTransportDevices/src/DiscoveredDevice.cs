@@ -1,6 +1,5 @@
 using System.Collections.Specialized;
 using System.Net;
-using System.Web;
 
 namespace DaldeTix.Transport.Devices;
 
@@ -31,9 +30,8 @@ public sealed record DiscoveredDevice(string Serial, DeviceType Type, IPAddress?
         if (!text.StartsWith(HelloPrefix, StringComparison.Ordinal)) return false;
 
         var rest = text[HelloPrefix.Length..];
-        var question = rest.IndexOf('?');
-        var serial = question < 0 ? rest : rest[..question];
-        var query = HttpUtility.ParseQueryString(question < 0 ? "" : rest[(question + 1)..]);
+        var serial = WebSocketHandshake.BarePath(rest);
+        var query = WebSocketHandshake.Query(rest);
         if (serial.Length == 0 || serial.Contains('/') || FromQuery(serial, query, address) is not { } found)
             return false;
         device = found;

@@ -107,7 +107,8 @@ public static class WebSocketHandshake
             $"Sec-WebSocket-Accept: {accept}\r\n\r\n"), ct);
     }
 
-    private static string BarePath(string path)
+    /// <summary>Der Pfad ohne seine Query.</summary>
+    public static string BarePath(string path)
     {
         var question = path.IndexOf('?');
         return question < 0 ? path : path[..question];
