@@ -1,4 +1,5 @@
 using System.IO;
+using NAudio.Dmo;
 using NAudio.Wave;
 using NAudio.Wave.SampleProviders;
 
@@ -11,9 +12,41 @@ internal static class Tonleser
     public static WaveStream Oeffnen(string pfad) => Path.GetExtension(pfad).ToLowerInvariant() switch
     {
         ".ogg" => new OggSurroundLeser(pfad),
-        ".wav" => new WaveFileReader(pfad),
+        ".wav" => Einfach(new WaveFileReader(pfad)),
         _ => new MediaFoundationReader(pfad),
     };
+
+    /// <summary>
+    /// NAudio wandelt nur PCM und Float in Proben: eine WAV in WAVE_FORMAT_EXTENSIBLE mit solchen Proben wird
+    /// im einfachen Format ihrer Proben gelesen und behält ihre Kanalmaske.
+    /// </summary>
+    private static WaveStream Einfach(WaveFileReader datei)
+    {
+        if (datei.WaveFormat is not WaveFormatExtraData { Encoding: WaveFormatEncoding.Extensible, ExtraSize: >= 22 } format) return datei;
+        // Nach wValidBitsPerSample und dwChannelMask folgt das SubFormat der Proben.
+        var art = new Guid(format.ExtraData.AsSpan(6, 16));
+        if (art == AudioMediaSubtypes.MEDIASUBTYPE_PCM)
+            return new WavMitMaske(datei, new WaveFormat(format.SampleRate, format.BitsPerSample, format.Channels));
+        if (art == AudioMediaSubtypes.MEDIASUBTYPE_IEEE_FLOAT)
+            return new WavMitMaske(datei, WaveFormat.CreateIeeeFloatWaveFormat(format.SampleRate, format.Channels));
+        return datei;
+    }
+
+    /// <summary>Eine WAV im einfachen Format ihrer Proben, mit der Kanalmaske ihres WAVE_FORMAT_EXTENSIBLE.</summary>
+    internal sealed class WavMitMaske(WaveFileReader datei, WaveFormat format) : WaveStream
+    {
+        public int? Maske { get; } = Tonausgang.Maske(datei.WaveFormat);
+        public override WaveFormat WaveFormat => format;
+        public override long Length => datei.Length;
+        public override long Position { get => datei.Position; set => datei.Position = value; }
+        public override int Read(byte[] buffer, int offset, int count) => datei.Read(buffer, offset, count);
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) datei.Dispose();
+            base.Dispose(disposing);
+        }
+    }
 
     /// <summary>Die Quelle in Kanälen und Abtastrate von <paramref name="ziel"/>.</summary>
     /// <param name="maske">Die Lautsprecher der Quelle (Kanalmaske der Datei); ohne sie die übliche für ihre Kanalzahl.</param>

@@ -26,7 +26,7 @@ internal sealed class Tonstimme
     public Tonstimme(Tonmischer mischer, ISampleProvider quelle, IDisposable leser, double lautstaerke = 1, double einblendenSekunden = 0)
     {
         _mischer = mischer;
-        _vorrat = new Tonvorrat(Tonleser.AufFormat(quelle, mischer.Format, leser is WaveStream datei ? Tonausgang.Maske(datei.WaveFormat) : null), leser);
+        _vorrat = new Tonvorrat(Tonleser.AufFormat(quelle, mischer.Format, leser is Tonleser.WavMitMaske wav ? wav.Maske : null), leser);
         ISampleProvider dateiton = _vorrat;
         // Only a volume below 1 is wrapped. Negative values are clamped to 0, and 1 or more plays
         // unchanged.
