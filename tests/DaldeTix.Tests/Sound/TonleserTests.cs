@@ -18,6 +18,7 @@ public class TonleserTests
 
             using var leser = Tonleser.Oeffnen(pfad);
             var maske = Assert.IsType<Tonleser.WavMitMaske>(leser).Maske;
+            Assert.Equal(0x3F, maske);
             var stereo = Tonleser.AufFormat(leser.ToSampleProvider(), WaveFormat.CreateIeeeFloatWaveFormat(48000, 2), maske);
             var proben = new float[2];
             Assert.Equal(2, stereo.Read(proben, 0, 2));
