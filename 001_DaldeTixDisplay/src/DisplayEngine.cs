@@ -219,12 +219,18 @@ public sealed partial class DisplayEngine : IDisplayController, IDisposable
     // -- Queueing ------------------------------------------------------------
 
     /// <summary>
-    /// Sends a command to the viewers of its display. Show, image and blank are
-    /// remembered for viewers that connect later; a video clears that memory.
+    /// Sends a command to the viewers of its display, or of every display when it
+    /// names none. Show, image and blank are remembered for viewers that connect
+    /// later; a video clears that memory.
     /// </summary>
     public void Send(DisplayCommand command)
     {
         var device = DeviceByName(command.Display);
+        if (device is null && string.IsNullOrEmpty(command.Display))
+        {
+            foreach (var display in _snapshot.Displays) Send(command with { Display = display.Name });
+            return;
+        }
         if (device is null)
         {
             _log.Write($"Display \"{command.Display}\" is not set up - command skipped.");

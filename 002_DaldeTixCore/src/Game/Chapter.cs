@@ -107,11 +107,11 @@ public class Chapter : INotifyPropertyChanged
 
     /// <summary>Ob dies das Vorspann-Kapitel ist.</summary>
     [JsonIgnore]
-    public bool IsProlog => Name == PrologName;
+    public bool IsProlog => string.Equals(Name, PrologName, System.StringComparison.OrdinalIgnoreCase);
 
     /// <summary>Ob dies das immer geltende Kapitel ist.</summary>
     [JsonIgnore]
-    public bool IsAlways => Name == AlwaysName;
+    public bool IsAlways => string.Equals(Name, AlwaysName, System.StringComparison.OrdinalIgnoreCase);
 
     /// <summary>Feste Chapter — nicht umbenennbar/loeschbar.</summary>
     [JsonIgnore]

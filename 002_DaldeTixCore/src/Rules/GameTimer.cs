@@ -100,8 +100,8 @@ public sealed class GameTimer
     {
         // Elapsed never drops below zero, so AddTime cannot push a countdown above Duration.
         if (elapsed < TimeSpan.Zero) elapsed = TimeSpan.Zero;
-        // Capped at Duration only when neither overrun flag is set.
-        if (!AllowAboveDuration && !AllowNegative && elapsed > Duration) elapsed = Duration;
+        // Capped at Duration unless the flag for the current direction lets it run past the end.
+        if (!RunsPastEnd && elapsed > Duration) elapsed = Duration;
         return elapsed;
     }
 }

@@ -85,10 +85,11 @@ public sealed class Rule : INotifyPropertyChanged
         set
         {
             // Unlike the other setters, this one always notifies, even for the same trigger. It
-            // also refreshes Summary, which reads the trigger.
+            // also refreshes Summary and IsComplete, which read the trigger.
             _trigger = value;
             OnPropertyChanged(nameof(Trigger));
             OnPropertyChanged(nameof(Summary));
+            OnPropertyChanged(nameof(IsComplete));
         }
     }
 

@@ -594,8 +594,9 @@ public sealed class SendHintAction : RuleAction
 
     public override Task ExecuteAsync(RuleContext context, CancellationToken cancellationToken)
     {
-        // The hint goes to the message log only. This action does not touch Display.
+        // The hint goes to the message log and, as the message "hint", to every display.
         context.Log.Write($"Hinweis an die Gruppe: {Text}");
+        context.Display.Send(new DisplayCommand(string.Empty, DisplayCommandKind.Message, Name: "hint", Value: Text));
         return Task.CompletedTask;
     }
 

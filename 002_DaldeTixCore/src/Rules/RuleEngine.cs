@@ -34,11 +34,12 @@ public sealed class RuleEngine
     /// </summary>
     private CancellationTokenSource _durchlauf = new();
 
-    /// <summary>Links the caller's token with the token of the current pass.</summary>
-    private CancellationToken ImDurchlauf(CancellationToken cancellationToken)
-        => cancellationToken.CanBeCanceled
-            ? CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, _durchlauf.Token).Token
-            : _durchlauf.Token;
+    /// <summary>
+    /// Links the caller's token with the token of the current pass. The caller disposes the link
+    /// when its run ends, so the caller's token does not keep it.
+    /// </summary>
+    private CancellationTokenSource ImDurchlauf(CancellationToken cancellationToken)
+        => CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, _durchlauf.Token);
 
     public IDmxController Dmx { get; set; } = NullDmxController.Instance;
 
@@ -79,7 +80,8 @@ public sealed class RuleEngine
         // would otherwise mix state.
         await ImFaden();
         // Depth starts at 0 for outside events; nested raises from the rule context add one each.
-        await RaiseAsync(gameEvent, depth: 0, ImDurchlauf(cancellationToken));
+        using var lauf = ImDurchlauf(cancellationToken);
+        await RaiseAsync(gameEvent, depth: 0, lauf.Token);
     }
 
     /// <summary>
@@ -225,9 +227,9 @@ public sealed class RuleEngine
         await ImFaden();
         // The token is taken after the thread hop, so a reset queued before this call is not seen
         // as cancelling it.
-        var lauf = ImDurchlauf(cancellationToken);
+        using var lauf = ImDurchlauf(cancellationToken);
 
-        await ChapterFlow.SwitchAsync(State, "Prolog", e => RaiseAsync(e, 0, lauf));
+        await ChapterFlow.SwitchAsync(State, "Prolog", e => RaiseAsync(e, 0, lauf.Token));
     }
 
     /// <summary>
@@ -236,18 +238,18 @@ public sealed class RuleEngine
     public async Task StartGameAsync(CancellationToken cancellationToken = default)
     {
         await ImFaden();
-        var lauf = ImDurchlauf(cancellationToken);
+        using var lauf = ImDurchlauf(cancellationToken);
 
-        await ChapterFlow.StartGameFlowAsync(State, e => RaiseAsync(e, 0, lauf), _log);
+        await ChapterFlow.StartGameFlowAsync(State, e => RaiseAsync(e, 0, lauf.Token), _log);
     }
 
     /// <summary>Ends the game.</summary>
     public async Task StopGameAsync(CancellationToken cancellationToken = default)
     {
         await ImFaden();
-        var lauf = ImDurchlauf(cancellationToken);
+        using var lauf = ImDurchlauf(cancellationToken);
 
-        await ChapterFlow.StopAsync(State, e => RaiseAsync(e, 0, lauf));
+        await ChapterFlow.StopAsync(State, e => RaiseAsync(e, 0, lauf.Token));
     }
 
     /// <summary>
@@ -256,9 +258,9 @@ public sealed class RuleEngine
     public async Task GoToChapterAsync(string sectionName, CancellationToken cancellationToken = default)
     {
         await ImFaden();
-        var lauf = ImDurchlauf(cancellationToken);
+        using var lauf = ImDurchlauf(cancellationToken);
 
-        await ChapterFlow.SwitchAsync(State, sectionName, e => RaiseAsync(e, 0, lauf));
+        await ChapterFlow.SwitchAsync(State, sectionName, e => RaiseAsync(e, 0, lauf.Token));
     }
 
     /// <summary>Plays on to the next chapter in order; false on the last
@@ -495,12 +497,12 @@ public sealed class RuleEngine
         State.IsResetting = true;
         try
         {
-            var lauf = ImDurchlauf(cancellationToken);
+            using var lauf = ImDurchlauf(cancellationToken);
             var reset = new GameReset();
             // The reset list puts the room back on top of the defaults, before the rules hear of the reset.
             if (ResetList is { } liste)
-                await RunAsync(liste, Kontext(0).Fuer(liste, reset), lauf);
-            await RaiseAsync(reset, 0, lauf);
+                await RunAsync(liste, Kontext(0).Fuer(liste, reset), lauf.Token);
+            await RaiseAsync(reset, 0, lauf.Token);
         }
         finally
         {

@@ -181,6 +181,9 @@ public static class RuleJson
     public override object? ReadJson(JsonReader reader, Type objectType, object? existingValue,
       JsonSerializer serializer)
     {
+      // A null entry (an unset one, or the literal null) reads back as null.
+      if (reader.TokenType == JsonToken.Null) return null;
+
       // The whole object is loaded first because "kind" may appear after the other properties and
       // must be known before anything is filled in.
       var node = JObject.Load(reader);

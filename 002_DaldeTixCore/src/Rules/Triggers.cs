@@ -683,10 +683,10 @@ public sealed class VariableDefinition : System.ComponentModel.INotifyPropertyCh
     };
 
     /// <summary>
-    /// A limit that is not set prints as "∞", as in "Number (1 to ∞)" when only Minimum is 1.
+    /// A limit that is not set prints as "∞" or "-∞", as in "Number (1 to ∞)" when only Minimum is 1.
     /// </summary>
     private static string Fmt(double d) => double.IsInfinity(d)
-        ? "∞"
+        ? (d < 0 ? "-∞" : "∞")
         : d.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
     public event System.ComponentModel.PropertyChangedEventHandler? PropertyChanged;

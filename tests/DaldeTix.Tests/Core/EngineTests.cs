@@ -25,7 +25,8 @@ public class EngineTests
             new DmxSetLevelAction { Target = "Wash", Percent = 60 },
             new ShellyAction { Device = "Plug", Output = "switch:0", Command = ShellyCommandKind.Toggle },
             new DisplayAction { Display = "Screen", Command = DisplayCommandKind.Video, File = "clip.mp4", Sound = DisplaySoundTarget.Local },
-            new LogAction { Message = "done" }));
+            new LogAction { Message = "done" },
+            new SendHintAction { Text = "look up" }));
         var disabled = OnInput("Door", "Intro", new SetOutputAction { Channel = "Disabled" });
         disabled.IsEnabled = false;
         engine.Rules.Add(disabled);
@@ -43,6 +44,7 @@ public class EngineTests
         {
             "out Lamp True", "level Dim 100", "play boom.wav 0.5 False", "dmx level Wash 60",
             "shelly Plug switch:0 Toggle 100", "play clip.mp4 1 False", "display Screen Video clip.mp4 muted=True",
+            "display  Message hint=look up muted=False",
         }, rec.Calls);
         Assert.Contains("done", rec.Log);
         Assert.True(engine.State.GetOutput("Lamp"));

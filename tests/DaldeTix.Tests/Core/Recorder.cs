@@ -28,7 +28,7 @@ internal sealed class Recorder : IAudioPlayer, IOutputController, IMessageLog, I
     public void SetMaster(double percent, double fadeSeconds) => Add($"dmx master {percent}");
     public void SetWorkLight(bool on) => Add($"dmx worklight {on}");
     public void Send(ShellyCommand command) => Add($"shelly {command.Device} {command.Output} {command.Kind} {command.Percent}");
-    public void Send(DisplayCommand command) => Add($"display {command.Display} {command.Kind} {command.File} muted={command.Muted}");
+    public void Send(DisplayCommand command) => Add($"display {command.Display} {command.Kind} {command.File}{command.Name}{(command.Value.Length > 0 ? "=" + command.Value : "")} muted={command.Muted}");
 
     /// <summary>A RuleEngine wired as the app wires it: audio, outputs and log handed in, DMX, Shelly and displays set.</summary>
     public static (RuleEngine Engine, Recorder Rec) Engine(params string[] chapters)

@@ -74,6 +74,14 @@ public class RuleJsonTests
     }
 
     [Fact]
+    public void Null_entries_read_back_as_null()
+    {
+        Assert.Null(RuleJson.Deserialize<Trigger>("null"));
+        var rule = RuleJson.Deserialize<Rule>("""{"Trigger":{"kind":"condition","Condition":null}}""")!;
+        Assert.Null(((ConditionTrigger)rule.Trigger).Condition);
+    }
+
+    [Fact]
     public void Old_files_load_through_the_migration_and_current_files_stay_untouched()
     {
         const string oldSettings = """{"Sections":[{"Name":"Pre-Section"},{"Name":"Section 2"},{"Name":"Section 2a"}]}""";

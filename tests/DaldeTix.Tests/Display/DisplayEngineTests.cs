@@ -64,6 +64,9 @@ public sealed class DisplayEngineTests : IDisposable
         var message = await viewer.NextAsync("message");
         Assert.Equal("hint", message.GetProperty("name").GetString());
         Assert.Equal("look up", message.GetProperty("value").GetString());
+        // A command that names no display, as a hint sends, goes to every display.
+        _engine.Send(new DisplayCommand("", DisplayCommandKind.Message, Name: "hint", Value: "left"));
+        Assert.Equal("left", (await viewer.NextAsync("message")).GetProperty("value").GetString());
 
         _engine.Send(new DisplayCommand("Screen", DisplayCommandKind.Reload));
         await viewer.NextAsync("reload");
