@@ -120,22 +120,34 @@ internal sealed class Tonvorrat : ISampleProvider
     /// <summary>Einen Block nachholen – Zuteilung per CAS, nur ein Lesezug zugleich.</summary>
     private bool Nachfuellen(float[] block)
     {
-        int frei;
-        lock (_sperre) frei = _ring.Length - _fuell;
-        int zu = Math.Min(frei, block.Length);
-        // Only whole frames, so the ring stays frame-aligned, which the end fade in Read relies
-        // on.
-        zu -= zu % _kanaele;                               // nur ganze Frames
-        // With fewer than 128 free frames, skip rather than make tiny reads.
-        if (zu < 128 * _kanaele) return false;
-        // Fails while another read runs or once sealed; the reader is then left untouched.
+        // Fails while another read runs or once sealed; the reader is then left untouched. The
+        // slot is held until the block is in the ring, so a second filler (a prefill still running
+        // beside the thread) neither overtakes this block nor fills the room it counted on.
         if (Interlocked.CompareExchange(ref _stand, Liest, Ruht) != Ruht) return false;
 
         int gelesen = 0;
         long t0 = System.Diagnostics.Stopwatch.GetTimestamp();
         try
         {
+            int frei;
+            lock (_sperre) frei = _ring.Length - _fuell;
+            int zu = Math.Min(frei, block.Length);
+            // Only whole frames, so the ring stays frame-aligned, which the end fade in Read relies
+            // on.
+            zu -= zu % _kanaele;                               // nur ganze Frames
+            // With fewer than 128 free frames, skip rather than make tiny reads.
+            if (zu < 128 * _kanaele) return false;
             gelesen = _innen.Read(block, 0, zu);
+            lock (_sperre)
+            {
+                // Copy with wrap-around: ring 20000, _schreibPos 19000, 4096 read → 1000 at the back,
+                // 3096 at the front, new position 3096.
+                int hinten = Math.Min(gelesen, _ring.Length - _schreibPos);
+                Array.Copy(block, 0, _ring, _schreibPos, hinten);
+                Array.Copy(block, hinten, _ring, 0, gelesen - hinten);
+                _schreibPos = (_schreibPos + gelesen) % _ring.Length;
+                _fuell += gelesen;
+            }
         }
         catch (Exception ex)
         {
@@ -153,17 +165,6 @@ internal sealed class Tonvorrat : ISampleProvider
                 LeserFreigeben();   // Versiegen wartete auf diesen Zug
         }
         if (gelesen <= 0) { Versiegen(); return false; }
-
-        lock (_sperre)
-        {
-            // Copy with wrap-around: ring 20000, _schreibPos 19000, 4096 read → 1000 at the back,
-            // 3096 at the front, new position 3096.
-            int hinten = Math.Min(gelesen, _ring.Length - _schreibPos);
-            Array.Copy(block, 0, _ring, _schreibPos, hinten);
-            Array.Copy(block, hinten, _ring, 0, gelesen - hinten);
-            _schreibPos = (_schreibPos + gelesen) % _ring.Length;
-            _fuell += gelesen;
-        }
         return true;
     }
 

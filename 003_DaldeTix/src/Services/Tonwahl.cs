@@ -79,10 +79,12 @@ public static class Tonwahl
         try
         {
             using var enumerator = new MMDeviceEnumerator();
-            // null when there is no default output; then no device is marked as standard.
-            string? standard = enumerator.HasDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia)
-                ? enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia).ID
+            // null when there is no default output; then no device is marked as standard. The
+            // default device is disposed once its ID has been read.
+            using var vorgabe = enumerator.HasDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia)
+                ? enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia)
                 : null;
+            string? standard = vorgabe?.ID;
             var liste = new List<Tongeraet>();
             foreach (MMDevice geraet in enumerator.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active))
             {

@@ -165,8 +165,10 @@ namespace DaldeTix.ViewModels
         internal void AddAll()
         {
             // Copies the suggestions first, because MitgliederEinlesen clears and refills
-            // AddChoices while the names are being used.
-            var namen = AddChoices.ToList();
+            // AddChoices while the names are being used. Blank names and names that differ only in
+            // case are left out, as AddMember would refuse them.
+            var namen = AddChoices.Where(n => !string.IsNullOrWhiteSpace(n))
+                .Distinct(StringComparer.OrdinalIgnoreCase).ToList();
             if (namen.Count == 0)
             {
                 return;

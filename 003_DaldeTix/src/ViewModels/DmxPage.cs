@@ -292,7 +292,7 @@ public sealed class DmxDecoderItem : DmxEintrag
                 return;
             }
 
-            _seite.Merken($"Moved decoder \"{Name}\" to address {value}");
+            _seite.Merken($"Moved decoder \"{Name}\" to address {Address + versatz}");
             // Every lamp moves by the same offset, so the gaps between a decoder's channels stay
             // as they were; the undo note is taken before the first address changes.
             foreach (var lampe in Lamps)
