@@ -74,9 +74,10 @@ public sealed class ArtNetSink : IDmxSink
 
         // Replies arrive on the Art-Net port, which other programs may share.
         // Without a listener the node's silence simply goes unreported.
+        UdpClient? hoerer = null;
         try
         {
-            var hoerer = new UdpClient { ExclusiveAddressUse = false };
+            hoerer = new UdpClient { ExclusiveAddressUse = false };
             // ReuseAddress lets this bind succeed alongside another Art-Net program on the same
             // machine.
             hoerer.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
@@ -85,7 +86,8 @@ public sealed class ArtNetSink : IDmxSink
         }
         catch (SocketException)
         {
-            // With no listener Problem always returns null.
+            // With no listener Problem always returns null. The socket that could not bind is closed.
+            hoerer?.Dispose();
             _hoerer = null;
         }
     }

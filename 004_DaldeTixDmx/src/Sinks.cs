@@ -43,20 +43,24 @@ public sealed class UsbProSink : IDmxSink, IDisposable
         // show the driver's spelling.
         _seriennummer = adapter.Serial;
 
-        // Each setup step throws an IOException through Pruefe on a non-zero status, so a failure
-        // after open leaves the handle open and Dispose is never reached, because the constructor
+        // Each setup step throws an IOException through Pruefe on a non-zero status. A failure
+        // after open closes the handle again, because nobody can dispose a sink whose constructor
         // did not finish.
         Pruefe(Ftdi.FT_OpenEx(adapter.Serial, Ftdi.OpenBySerialNumber, out _griff), "open");
-        Pruefe(Ftdi.FT_ResetDevice(_griff), "reset");
-        Pruefe(Ftdi.FT_SetBaudRate(_griff, 57600), "set baud rate");
-        Pruefe(Ftdi.FT_SetDataCharacteristics(_griff, Ftdi.Bits8, Ftdi.StopBits1, Ftdi.ParityNone), "set data format");
-        Pruefe(Ftdi.FT_SetFlowControl(_griff, Ftdi.NoFlowControl, 0, 0), "set flow control");
-        // Read and write timeouts are 500 ms, so a stalled adapter makes FT_Write return short
-        // rather than block; Send then throws on the short count.
-        Pruefe(Ftdi.FT_SetTimeouts(_griff, 500, 500), "set timeouts");
-        // Purging both directions drops anything queued before this session, so the first frame
-        // starts on a clean buffer.
-        Pruefe(Ftdi.FT_Purge(_griff, Ftdi.PurgeRxTx), "purge");
+        try
+        {
+            Pruefe(Ftdi.FT_ResetDevice(_griff), "reset");
+            Pruefe(Ftdi.FT_SetBaudRate(_griff, 57600), "set baud rate");
+            Pruefe(Ftdi.FT_SetDataCharacteristics(_griff, Ftdi.Bits8, Ftdi.StopBits1, Ftdi.ParityNone), "set data format");
+            Pruefe(Ftdi.FT_SetFlowControl(_griff, Ftdi.NoFlowControl, 0, 0), "set flow control");
+            // Read and write timeouts are 500 ms, so a stalled adapter makes FT_Write return short
+            // rather than block; Send then throws on the short count.
+            Pruefe(Ftdi.FT_SetTimeouts(_griff, 500, 500), "set timeouts");
+            // Purging both directions drops anything queued before this session, so the first frame
+            // starts on a clean buffer.
+            Pruefe(Ftdi.FT_Purge(_griff, Ftdi.PurgeRxTx), "purge");
+        }
+        catch (IOException) { Dispose(); throw; }
     }
 
     public string Describe() => $"USB adapter {_seriennummer}";
