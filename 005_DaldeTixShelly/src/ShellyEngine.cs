@@ -137,6 +137,12 @@ public sealed class ShellyEngine : IShellyController, IDisposable
             // be like has no meaning any more.
             foreach (var verschwunden in _zustand.Keys.Where(k => !_geraete.ContainsKey(k)).ToList())
                 _zustand.Remove(verschwunden);
+
+            // So is a wish for an output its device no longer lists: it could never be sent, and
+            // while it waits the device would be due on every pass.
+            foreach (var (name, z) in _zustand)
+                foreach (var key in z.Soll.Keys.Where(k => _geraete[name].FindOutput(k) is null).ToList())
+                    z.Soll.Remove(key);
         }
 
         // Wakes the loop so a changed device list applies without waiting out the pause.

@@ -147,6 +147,27 @@ public sealed class ShellyTests
     }
 
     [Fact]
+    public async Task A_wish_for_an_output_the_settings_took_away_is_dropped_so_the_device_is_polled_at_its_pace()
+    {
+        await using var stub = await StubAsync(2, "switch:1");
+        var now = DateTime.UtcNow;
+        using var engine = new ShellyEngine(new Log()) { Uhr = () => now };
+        ShellyDevice Device(params string[] keys) => new()
+        {
+            Name = "Lamp", Host = stub.Host, Generation = 2, Outputs = keys.Select(k => new ShellyOutput { Key = k }).ToList(),
+        };
+        engine.Update(new ShellySettings { Enabled = true, Devices = [Device("switch:0", "switch:1")] });
+        engine.Send(new ShellyCommand("Lamp", "switch:0", ShellyCommandKind.On));
+        engine.Update(new ShellySettings { Enabled = true, Devices = [Device("switch:1")] });
+        engine.Start();
+
+        await WaitUntil(() => engine.IsOn("Lamp", "switch:1") == false, "first poll");
+        await Task.Delay(700);
+
+        Assert.Equal(["/rpc/Shelly.GetStatus"], stub.Requests);
+    }
+
+    [Fact]
     public async Task Reset_applies_on_off_and_keep()
     {
         await using var stub = await StubAsync(2, "switch:0", "switch:1", "switch:2");
