@@ -344,7 +344,8 @@ public sealed class IfAction : RuleAction
         // The condition is evaluated once, before any action. Actions that change state do not
         // switch branches partway through.
         var liste = Condition.IsMet(context.State) ? Then : Otherwise;
-        foreach (var action in liste)
+        // A copy, so an edit of the branch while it runs does not break the enumeration.
+        foreach (var action in liste.ToArray())
         {
             // Checked between actions, so a cancelled rule stops before its next step even when an
             // action ignores the token.

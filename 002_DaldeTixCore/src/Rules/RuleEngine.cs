@@ -286,7 +286,8 @@ public sealed class RuleEngine
     {
         _log.Write("Rule \"" + rule.Name + "\" fired.");
 
-        foreach (var action in rule.Actions)
+        // A copy, so an edit of the rule while it runs does not break the enumeration.
+        foreach (var action in rule.Actions.ToArray())
         {
             // Checked before each action, so a reset stops a rule between actions even if the
             // current action ignored the token.

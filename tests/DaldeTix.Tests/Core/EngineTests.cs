@@ -57,13 +57,13 @@ public class EngineTests
         var (engine, rec) = Recorder.Engine();
         engine.State.Variables.Definitions.Add(new VariableDefinition { Name = "n", Type = VariableType.Number });
         engine.Rules.Add(new Rule { Name = "Helper", Trigger = new ManualTrigger(), Actions = { new SetOutputAction { Channel = "Helper" } } });
-        engine.Rules.Add(OnInput("Btn", "",
-            new IfAction
-            {
-                Condition = new InputCondition { Channel = "Btn", ExpectedValue = false },
-                Then = { new SetOutputAction { Channel = "Then" } },
-                Otherwise = { new SetOutputAction { Channel = "Else" } },
-            },
+        var branch = new IfAction
+        {
+            Condition = new InputCondition { Channel = "Btn", ExpectedValue = false },
+            Then = { new SetOutputAction { Channel = "Then" } },
+            Otherwise = { new SetOutputAction { Channel = "Else" }, new WaitAction { Seconds = 0.02 } },
+        };
+        var rule = OnInput("Btn", "", branch,
             new LoopAction { Count = 3, Actions = { new PlayAudioAction { FileName = "tick" } } },
             new LoopAction
             {
@@ -73,9 +73,14 @@ public class EngineTests
             },
             new WaitAction { Seconds = 0.02 },
             new RunRuleAction { RuleName = "helper" },
-            new StopAudioAction()));
+            new StopAudioAction());
+        engine.Rules.Add(rule);
 
-        await engine.RaiseAsync(new InputChanged("Btn", true));
+        var run = engine.RaiseAsync(new InputChanged("Btn", true));
+        // Edits made while the rule waits apply from its next run on.
+        branch.Otherwise.Add(new SetOutputAction { Channel = "Late" });
+        rule.Actions.Add(new SetOutputAction { Channel = "Late" });
+        await run;
 
         Assert.Equal(new[] { "out Else True", "play tick 1 False", "play tick 1 False", "play tick 1 False", "out Helper True", "stop all" }, rec.Calls);
         Assert.Equal(2, engine.State.Variables.GetNumber("n"));
