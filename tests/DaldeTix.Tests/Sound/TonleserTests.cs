@@ -3,7 +3,7 @@ using NAudio.Wave;
 
 namespace DaldeTix.Tests.Sound;
 
-// Tonleser comes linked from 003_DaldeTix (see the project file): the WPF program itself builds for Windows only.
+// Tonleser comes linked from DaldeTix (see the project file): the WPF program itself builds for Windows only.
 public class TonleserTests
 {
     [Fact]
