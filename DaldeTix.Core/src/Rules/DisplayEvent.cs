@@ -1,5 +1,3 @@
-using DaldeTix.Core.Rules;
-
 namespace DaldeTix.Core.Rules;
 
 /// <summary>A display reported something, with an optional value.</summary>
