@@ -74,22 +74,22 @@ public static class ChapterFlow
     {
         // Every raise is started in order without awaiting the one before it. The order holds for
         // when each raise starts, not for when it completes.
-        var misses = new List<Task>();
+        var raises = new List<Task>();
         // The list is copied first, because raising events may change ActiveChapters while it is
         // walked.
         foreach (var name in state.ActiveChapters.ToList())
         {
             if (!string.Equals(name, target, StringComparison.OrdinalIgnoreCase))
-                misses.Add(raise(new ChapterFinished(name)));
+                raises.Add(raise(new ChapterFinished(name)));
         }
 
-        if (between is not null) misses.Add(raise(between));
+        if (between is not null) raises.Add(raise(between));
 
         // A target that is already active is neither stopped above nor restarted here.
         if (!string.IsNullOrEmpty(target) && !state.IsChapterActive(target))
-            misses.Add(raise(new ChapterStarted(target)));
+            raises.Add(raise(new ChapterStarted(target)));
 
-        await Task.WhenAll(misses);
+        await Task.WhenAll(raises);
     }
 
     /// <summary>
