@@ -201,9 +201,9 @@ public sealed class RuleEngine
     /// <summary>
     /// Comparison ignores case, so "Intro" and "intro" are the same chapter.
     /// </summary>
-    private static bool IsOwnChapter(Rule rule, string sectionName)
+    private static bool IsOwnChapter(Rule rule, string chapterName)
         => string.IsNullOrEmpty(rule.ChapterName)
-           || string.Equals(rule.ChapterName, sectionName, StringComparison.OrdinalIgnoreCase);
+           || string.Equals(rule.ChapterName, chapterName, StringComparison.OrdinalIgnoreCase);
 
     /// <summary>
     /// Is this a button rule the user may press right now - it is enabled and
@@ -255,12 +255,12 @@ public sealed class RuleEngine
     /// <summary>
     /// Switches to the named chapter.
     /// </summary>
-    public async Task GoToChapterAsync(string sectionName, CancellationToken cancellationToken = default)
+    public async Task GoToChapterAsync(string chapterName, CancellationToken cancellationToken = default)
     {
         await ImFaden();
         using var lauf = ImDurchlauf(cancellationToken);
 
-        await ChapterFlow.SwitchAsync(State, sectionName, e => RaiseAsync(e, 0, lauf.Token));
+        await ChapterFlow.SwitchAsync(State, chapterName, e => RaiseAsync(e, 0, lauf.Token));
     }
 
     /// <summary>Plays on to the next chapter in order; false on the last
