@@ -51,7 +51,7 @@ public sealed class DisplayEventTrigger : Trigger
     public override string Describe()
     {
         var display = string.IsNullOrWhiteSpace(Display) ? "a display" : $"display \"{Display}\"";
-        var event_ = string.IsNullOrWhiteSpace(Name) ? "reports anything" : $"reports \"{Name}\"";
-        return string.IsNullOrEmpty(Value) ? $"{display} {event_}" : $"{display} {event_} = \"{Value}\"";
+        var report = string.IsNullOrWhiteSpace(Name) ? "reports anything" : $"reports \"{Name}\"";
+        return string.IsNullOrEmpty(Value) ? $"{display} {report}" : $"{display} {report} = \"{Value}\"";
     }
 }
