@@ -63,10 +63,10 @@ public static class LogicMigration
             }
 
             // Die Kapitelliste hiess frueher "Sections".
-            if (obj.Property("Sections", StringComparison.Ordinal) is { } alt2
+            if (obj.Property("Sections", StringComparison.Ordinal) is { } alteListe
                 && obj.Property("Chapters", StringComparison.Ordinal) is null)
             {
-                alt2.Replace(new JProperty("Chapters", alt2.Value));
+                alteListe.Replace(new JProperty("Chapters", alteListe.Value));
                 geaendert = true;
             }
 
