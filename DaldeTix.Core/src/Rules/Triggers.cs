@@ -393,7 +393,7 @@ public sealed class VariableTrigger : Trigger, IMarkerRef, System.ComponentModel
         set
         {
             // Null is turned into empty here, whereas Value keeps its old text when given null.
-            if (value == null!) value = string.Empty;
+            if (value == null) value = string.Empty;
             // Notifies only on a real change, so a binding that writes back the same text raises
             // nothing.
             if (_variable == value) return;
@@ -425,7 +425,7 @@ public sealed class VariableTrigger : Trigger, IMarkerRef, System.ComponentModel
         get => _value;
         set
         {
-            if (value == null!) return;
+            if (value == null) return;
             if (_value == value) return;
             _value = value;
             Melde(nameof(Value));
@@ -490,7 +490,7 @@ public sealed class VariableDefinition : System.ComponentModel.INotifyPropertyCh
         get => _name;
         set
         {
-            if (value == null!) value = string.Empty;
+            if (value == null) value = string.Empty;
             if (_name == value) return;
             _name = value;
             Melde(nameof(Name));
@@ -522,7 +522,7 @@ public sealed class VariableDefinition : System.ComponentModel.INotifyPropertyCh
         get => _defaultValue;
         set
         {
-            if (value == null!) value = string.Empty;
+            if (value == null) value = string.Empty;
             if (_defaultValue == value) return;
             _defaultValue = value;
             // DefaultIsOn is read from this value, so it changes with it.
