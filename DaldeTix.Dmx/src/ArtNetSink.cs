@@ -23,7 +23,7 @@ public sealed class ArtNetSink : IDmxSink
     private byte _folge;
 
     // 18 bytes of header around the 512 levels the node expects.
-    private readonly byte[] _paket = new byte[18 + 512];
+    private readonly byte[] _paket = new byte[18 + DmxUniverse.Channels];
 
     /// <summary>
     /// Start time, so Problem stays quiet for the first SilentAfter before any reply could be
@@ -102,7 +102,7 @@ public sealed class ArtNetSink : IDmxSink
 
         // A short frame overwrites only its own channels; the rest keep the bytes from the last
         // frame, and anything past 512 is ignored.
-        frame[..Math.Min(512, frame.Length)].CopyTo(_paket.AsSpan(18));
+        frame[..Math.Min(DmxUniverse.Channels, frame.Length)].CopyTo(_paket.AsSpan(18));
         _udp.Send(_paket, _paket.Length, _ziel);
         // Polling rides on Send, so replies are only read and polls only sent while frames go out.
         Nachfragen(DateTime.UtcNow);

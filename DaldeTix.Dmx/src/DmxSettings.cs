@@ -214,7 +214,7 @@ public sealed class DmxSettings
         // A count of zero or less is treated as one channel.
         anzahl = Math.Max(1, anzahl);
         // The loop only tries starts where the whole block ends at or before 512.
-        for (var start = 1; start + anzahl - 1 <= 512; start++)
+        for (var start = 1; start + anzahl - 1 <= DmxUniverse.Channels; start++)
         {
             var ende = start + anzahl - 1;
             // An overlap test on closed ranges: the fixture at 5..8 blocks every start from 5 -

@@ -11,7 +11,7 @@ public interface IDmxSink : IDisposable
     void Send(ReadOnlySpan<byte> frame);
 
     /// Used when checking a show against the cues; by default a whole universe.
-    int FrameLength(int usedChannels) => 512;
+    int FrameLength(int usedChannels) => DmxUniverse.Channels;
 
     /// <summary>What it sends to, for the status line and the log.</summary>
     string Describe();

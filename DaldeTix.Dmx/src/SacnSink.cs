@@ -22,7 +22,7 @@ public sealed class SacnSink : IDmxSink
     // 126 bytes of framing around the levels: every data packet is the same size.
     internal const int Kopf = 126;
 
-    private readonly byte[] _paket = new byte[512 + Kopf];
+    private readonly byte[] _paket = new byte[DmxUniverse.Channels + Kopf];
 
     /// <param name="universe">sACN universe, 1 to 63 999.</param>
     /// <param name="address">
@@ -115,7 +115,7 @@ public sealed class SacnSink : IDmxSink
         // Byte sequence number wraps 255 to 0, which sACN allows.
         _paket[111] = _folge++;
         // As with Art-Net, a short frame leaves later channels at their previous values.
-        frame[..Math.Min(512, frame.Length)].CopyTo(_paket.AsSpan(Kopf));
+        frame[..Math.Min(DmxUniverse.Channels, frame.Length)].CopyTo(_paket.AsSpan(Kopf));
         _udp.Send(_paket, _paket.Length, _ziel);
     }
 
