@@ -213,19 +213,19 @@ public sealed class UsbProSink : IDmxSink, IDisposable
         public const ushort NoFlowControl = 0;
         public const uint PurgeRxTx = 3;
 
-        [DllImport("ftd2xx.dll")] public static extern uint FT_CreateDeviceInfoList(out uint count);
+        [DllImport(Dll)] public static extern uint FT_CreateDeviceInfoList(out uint count);
 
-        [DllImport("ftd2xx.dll")]
+        [DllImport(Dll)]
         public static extern uint FT_GetDeviceInfoDetail(uint index, out uint flags, out uint type, out uint id,
             out uint locId, byte[] serial, byte[] description, out nint handle);
-        [DllImport("ftd2xx.dll", CharSet = CharSet.Ansi)] public static extern uint FT_OpenEx(string serial, uint flags, out nint handle);
-        [DllImport("ftd2xx.dll")] public static extern uint FT_Close(nint handle);
-        [DllImport("ftd2xx.dll")] public static extern uint FT_ResetDevice(nint handle);
-        [DllImport("ftd2xx.dll")] public static extern uint FT_SetBaudRate(nint handle, uint baud);
-        [DllImport("ftd2xx.dll")] public static extern uint FT_SetDataCharacteristics(nint handle, byte bits, byte stopBits, byte parity);
-        [DllImport("ftd2xx.dll")] public static extern uint FT_SetFlowControl(nint handle, ushort flow, byte xon, byte xoff);
-        [DllImport("ftd2xx.dll")] public static extern uint FT_SetTimeouts(nint handle, uint readMs, uint writeMs);
-        [DllImport("ftd2xx.dll")] public static extern uint FT_Purge(nint handle, uint mask);
-        [DllImport("ftd2xx.dll")] public static extern uint FT_Write(nint handle, byte[] buffer, uint length, out uint written);
+        [DllImport(Dll, CharSet = CharSet.Ansi)] public static extern uint FT_OpenEx(string serial, uint flags, out nint handle);
+        [DllImport(Dll)] public static extern uint FT_Close(nint handle);
+        [DllImport(Dll)] public static extern uint FT_ResetDevice(nint handle);
+        [DllImport(Dll)] public static extern uint FT_SetBaudRate(nint handle, uint baud);
+        [DllImport(Dll)] public static extern uint FT_SetDataCharacteristics(nint handle, byte bits, byte stopBits, byte parity);
+        [DllImport(Dll)] public static extern uint FT_SetFlowControl(nint handle, ushort flow, byte xon, byte xoff);
+        [DllImport(Dll)] public static extern uint FT_SetTimeouts(nint handle, uint readMs, uint writeMs);
+        [DllImport(Dll)] public static extern uint FT_Purge(nint handle, uint mask);
+        [DllImport(Dll)] public static extern uint FT_Write(nint handle, byte[] buffer, uint length, out uint written);
     }
 }
