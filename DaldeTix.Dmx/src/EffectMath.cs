@@ -132,8 +132,7 @@ public static class EffectMath
             // ms windows gives a chance of 0.02 per window, so about 6 windows per minute dip.
             var wahrscheinlichkeit = e.DropoutsPerMinute / 60.0 * dauer;
             var gemeinsam = mischen >= 0.5;
-            var eigener = Streu((gemeinsam ? sharedSeed : seed) ^ 0x7D3A1, schritt) < wahrscheinlichkeit;
-            if (eigener)
+            if (Streu((gemeinsam ? sharedSeed : seed) ^ 0x7D3A1, schritt) < wahrscheinlichkeit)
                 stufe = e.DropoutLevel / 100.0;
         }
         return stufe;
