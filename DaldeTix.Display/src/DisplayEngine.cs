@@ -379,8 +379,8 @@ public sealed partial class DisplayEngine : IDisplayController, IDisposable
 
                 // HEAD is answered on every path, not just on the files.
                 var head = request.Method == "HEAD";
-                var paired = request.Method == "POST" && request.Path == "/pair";
-                if (request.Method != "GET" && !head && !paired)
+                var pairing = request.Method == "POST" && request.Path == "/pair";
+                if (request.Method != "GET" && !head && !pairing)
                 {
                     await DisplayHttp.RespondTextAsync(stream, 405, "Method Not Allowed", "Method not allowed", head, serverCt);
                     return;
@@ -394,7 +394,7 @@ public sealed partial class DisplayEngine : IDisplayController, IDisposable
 
                     case "pair":
                         // Only POST reaches pairing; a GET /pair is answered as not found.
-                        if (parts.Length == 1 && paired)
+                        if (parts.Length == 1 && pairing)
                             await HandlePairAsync(stream, request, tcp, serverCt);
                         else goto default;
                         break;
