@@ -94,14 +94,14 @@ public static class ShellyProbe
         // A null host becomes empty, and the trimmed host is what gets stored.
         host = (host ?? string.Empty).Trim();
 
-        var identitaet = await netz.GetAsync(host, "/shelly", token).ConfigureAwait(false);
+        var identitaet = await netz.GetAsync(host, ShellyProtocol.IdentityPath, token).ConfigureAwait(false);
         var wer = ShellyProtocol.ParseIdentity(identitaet);
 
         // Only generation 2 or higher uses the RPC call. Anything lower, including 0, gets
         // /settings.
         var koerper = wer.Generation >= 2
-            ? await netz.GetAsync(host, "/rpc/Shelly.GetConfig", token).ConfigureAwait(false)
-            : await netz.GetAsync(host, "/settings", token).ConfigureAwait(false);
+            ? await netz.GetAsync(host, ShellyProtocol.Gen2ConfigPath, token).ConfigureAwait(false)
+            : await netz.GetAsync(host, ShellyProtocol.Gen1SettingsPath, token).ConfigureAwait(false);
 
         var ausgaenge = wer.Generation >= 2
             ? ShellyProtocol.ParseGen2Outputs(koerper)
