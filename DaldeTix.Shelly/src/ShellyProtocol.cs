@@ -310,13 +310,13 @@ public static class ShellyProtocol
 
     // Einige Firmwares lassen Felder ganz weg; fehlende oder nicht-textuelle Felder
     // ergeben leeren Text.
-    private static string Text(JsonElement Ausgang, string Name) =>
-        Ausgang.TryGetProperty(Name, out var feld) && feld.ValueKind == JsonValueKind.String
+    private static string Text(JsonElement element, string name) =>
+        element.TryGetProperty(name, out var feld) && feld.ValueKind == JsonValueKind.String
             ? feld.GetString() ?? string.Empty
             : string.Empty;
 
-    private static int Anzahl(JsonElement Ausgang, string Name) =>
-        Ausgang.TryGetProperty(Name, out var feld) && feld.ValueKind == JsonValueKind.Array
+    private static int Anzahl(JsonElement element, string name) =>
+        element.TryGetProperty(name, out var feld) && feld.ValueKind == JsonValueKind.Array
             ? feld.GetArrayLength()
             : 0;
 
