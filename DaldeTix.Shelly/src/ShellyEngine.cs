@@ -373,15 +373,14 @@ public sealed class ShellyEngine : IShellyController, IDisposable
             // does not hold up the ones that are there.
             foreach (var name in Faellig())
             {
-                var merker = name;
                 // The finally also wakes the loop, so the device can be scheduled again without
                 // waiting out the 250 ms.
                 _ = Task.Run(async () =>
                 {
-                    try { await AbgleichAsync(merker, token).ConfigureAwait(false); }
+                    try { await AbgleichAsync(name, token).ConfigureAwait(false); }
                     finally
                     {
-                        lock (_sperre) _beschaeftigt.Remove(merker);
+                        lock (_sperre) _beschaeftigt.Remove(name);
                         _wecker.Release();
                     }
                 });
@@ -484,7 +483,7 @@ public sealed class ShellyEngine : IShellyController, IDisposable
             if (offen.Count > 0)
             {
                 // Each waiting wish is sent as a request of its own.
-                foreach (var (ausgang, stand, version) in offen!)
+                foreach (var (ausgang, stand, version) in offen)
                 {
                     // The first request that fails ends the pass. Wishes already sent stay
                     // delivered, and the rest stay waiting for the retry.
