@@ -45,7 +45,7 @@ public static class ShellyProtocol
         return teil.Length == 2 && int.TryParse(teil[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out var n) ? n : 0;
     }
 
-    private static string Praefix(string Key) => (Key ?? string.Empty).Split(':')[0].ToLowerInvariant();
+    private static string Praefix(string key) => (key ?? string.Empty).Split(':')[0].ToLowerInvariant();
 
     public static ShellyIdentity ParseIdentity(string json)
     {
@@ -190,46 +190,46 @@ public static class ShellyProtocol
     public static string SetPath(int generation, ShellyOutput ausgang, ShellyState soll) =>
         generation >= 2 ? Gen2(ausgang, soll) : Gen1(ausgang, soll);
 
-    private static string Gen1(ShellyOutput Ausgang, ShellyState Soll)
+    private static string Gen1(ShellyOutput ausgang, ShellyState soll)
     {
-        var praefix = Praefix(Ausgang.Key);
+        var praefix = Praefix(ausgang.Key);
         // Turning off sends only "turn=off". Brightness, colour and timer are dropped.
-        var parameter = new List<string> { "turn=" + (Soll.On ? "on" : "off") };
+        var parameter = new List<string> { "turn=" + (soll.On ? "on" : "off") };
 
-        if (Soll.On)
+        if (soll.On)
         {
-            switch (Ausgang.Kind)
+            switch (ausgang.Kind)
             {
                 case ShellyOutputKind.Light:
-                    if (Soll.Brightness is { } helligkeit)
+                    if (soll.Brightness is { } helligkeit)
                         parameter.Add("brightness=" + Ganz(helligkeit));
                     break;
                 case ShellyOutputKind.Color:
-                    if (Soll.Color is { } farbe)
+                    if (soll.Color is { } farbe)
                     {
-                        var angepasst = Anpassen(farbe, Ausgang.HasWhite);
+                        var angepasst = Anpassen(farbe, ausgang.HasWhite);
                         // Example: "Warm white" on a light without its own white gives
                         // red=255&green=180&blue=180&white=0.
                         parameter.Add($"red={angepasst.R}&green={angepasst.G}&blue={angepasst.B}&white={angepasst.W}");
                     }
                     // Gen1 colour lights take their brightness as "gain", not "brightness".
-                    if (Soll.Brightness is { } h)
+                    if (soll.Brightness is { } h)
                         parameter.Add("gain=" + Ganz(h));
                     break;
             }
 
             // A timer of zero or below means no auto-off.
-            if (Soll.TimerSeconds > 0)
-                parameter.Add("timer=" + Zahl(Soll.TimerSeconds));
+            if (soll.TimerSeconds > 0)
+                parameter.Add("timer=" + Zahl(soll.TimerSeconds));
         }
 
-        return $"/{praefix}/{Ausgang.Index}?{string.Join("&", parameter)}";
+        return $"/{praefix}/{ausgang.Index}?{string.Join("&", parameter)}";
     }
 
-    private static string Gen2(ShellyOutput Ausgang, ShellyState Soll)
+    private static string Gen2(ShellyOutput ausgang, ShellyState soll)
     {
         // Every other prefix, including "cover" and the Gen1 names, falls back to Switch.Set.
-        var methode = Praefix(Ausgang.Key) switch
+        var methode = Praefix(ausgang.Key) switch
         {
             "light" => "Light.Set",
             "rgb" => "RGB.Set",
@@ -239,31 +239,31 @@ public static class ShellyProtocol
 
         var parameter = new List<string>
         {
-            $"id={Ausgang.Index}",
-            "on=" + (Soll.On ? "true" : "false"),
+            $"id={ausgang.Index}",
+            "on=" + (soll.On ? "true" : "false"),
         };
 
-        if (Soll.On)
+        if (soll.On)
         {
             // Brightness is sent for every kind except Switch, so colour and unsupported outputs
             // get it too.
-            if (Ausgang.Kind != ShellyOutputKind.Switch)
+            if (ausgang.Kind != ShellyOutputKind.Switch)
             {
-                if (Soll.Brightness is { } helligkeit)
+                if (soll.Brightness is { } helligkeit)
                     parameter.Add("brightness=" + Ganz(helligkeit));
             }
-            if (Ausgang.Kind == ShellyOutputKind.Color && Soll.Color is { } farbe)
+            if (ausgang.Kind == ShellyOutputKind.Color && soll.Color is { } farbe)
             {
-                var angepasst = Anpassen(farbe, Ausgang.HasWhite);
+                var angepasst = Anpassen(farbe, ausgang.HasWhite);
                 // %5B and %5D are the URL-encoded brackets, so the device receives rgb=[R,G,B].
                 parameter.Add($"rgb=%5B{angepasst.R},{angepasst.G},{angepasst.B}%5D");
                 // Without its own white channel, the white is already folded into R, G and B.
-                if (Ausgang.HasWhite)
+                if (ausgang.HasWhite)
                     parameter.Add("white=" + angepasst.W);
             }
 
-            if (Soll.TimerSeconds > 0)
-                parameter.Add("toggle_after=" + Zahl(Soll.TimerSeconds));
+            if (soll.TimerSeconds > 0)
+                parameter.Add("toggle_after=" + Zahl(soll.TimerSeconds));
         }
 
         return "/rpc/" + methode + "?" + string.Join("&", parameter);
@@ -273,25 +273,25 @@ public static class ShellyProtocol
     /// Ohne eigenen Weißkanal wird das Weiß in die drei Farben eingerechnet (je das Größere
     /// von Farbe und Weiß); mit eigenem Weiß bleibt die Farbe, wie sie ist.
     /// </summary>
-    private static ShellyRgbw Anpassen(ShellyRgbw Farbe, bool MitWeiss) => MitWeiss
-        ? Farbe
-        : new ShellyRgbw(Math.Max(Farbe.R, Farbe.W), Math.Max(Farbe.G, Farbe.W), Math.Max(Farbe.B, Farbe.W), 0);
+    private static ShellyRgbw Anpassen(ShellyRgbw farbe, bool mitWeiss) => mitWeiss
+        ? farbe
+        : new ShellyRgbw(Math.Max(farbe.R, farbe.W), Math.Max(farbe.G, farbe.W), Math.Max(farbe.B, farbe.W), 0);
 
     /// <summary>
     /// Clamped first, then rounded to even: 150 → "100", -3 → "0", 12.5 → "12".
     /// </summary>
-    private static string Ganz(double Prozent) => ((int)Math.Round(Math.Clamp(Prozent, 0, 100))).ToString(CultureInfo.InvariantCulture);
+    private static string Ganz(double prozent) => ((int)Math.Round(Math.Clamp(prozent, 0, 100))).ToString(CultureInfo.InvariantCulture);
     /// <summary>
     /// One decimal at most, and a trailing zero is dropped: 90 → "90", 12.34 → "12.3".
     /// </summary>
-    private static string Zahl(double Wert) => Math.Round(Wert, 1).ToString("0.#", CultureInfo.InvariantCulture);
+    private static string Zahl(double wert) => Math.Round(wert, 1).ToString("0.#", CultureInfo.InvariantCulture);
 
-    private static JsonDocument Lesen(string Json)
+    private static JsonDocument Lesen(string json)
     {
         try
         {
             // Null is parsed like empty text and fails with the same exception.
-            var doc = JsonDocument.Parse(Json ?? string.Empty);
+            var doc = JsonDocument.Parse(json ?? string.Empty);
             if (doc.RootElement.ValueKind != JsonValueKind.Object)
             {
                 // The document never reaches the caller here, so it has to be disposed before
@@ -320,8 +320,8 @@ public static class ShellyProtocol
             ? feld.GetArrayLength()
             : 0;
 
-    private static List<ShellyOutput> Sortiert(List<ShellyOutput> Liste) =>
-        Liste.OrderBy(o => o.Kind).ThenBy(o => o.Index).ToList();
+    private static List<ShellyOutput> Sortiert(List<ShellyOutput> liste) =>
+        liste.OrderBy(o => o.Kind).ThenBy(o => o.Index).ToList();
 
     /// <summary>
     /// The number part takes digits only, without a sign. "rgbw" still matches because the regex
