@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Collections.ObjectModel;
-using DaldeTix.Controls;
 
 namespace DaldeTix.Controls;
 
@@ -80,9 +79,9 @@ public partial class OptionsEditor
     /// <summary>
     /// Null when no added row is waiting for focus.
     /// </summary>
-    private OptionsEditor.Eintrag _neuer; // The one row a press of Add made; focused once it is loaded.
+    private Eintrag _neuer; // The one row a press of Add made; focused once it is loaded.
 
-    public ObservableCollection<OptionsEditor.Eintrag> Eintraege { get; } = new();
+    public ObservableCollection<Eintrag> Eintraege { get; } = new();
 
     public static readonly DependencyProperty OptionsProperty =
         DependencyProperty.Register(nameof(Options), typeof(IList<string>), typeof(OptionsEditor),
