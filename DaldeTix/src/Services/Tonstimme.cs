@@ -33,7 +33,7 @@ internal sealed class Tonstimme
         if (lautstaerke < 1)
             dateiton = new VolumeSampleProvider(dateiton) { Volume = (float)Math.Max(0, lautstaerke) };
         _blende = new NAudioPlayer.FadeProvider(dateiton, 0);
-        _blende.FadeTo(1, Math.Max(einblendenSekunden, 0.012));
+        _blende.FadeTo(1, Math.Max(einblendenSekunden, NAudioPlayer.AntiKnackSekunden));
         _ende = new Endstueck(this);
         _vorrat.Vorlegen();
     }
@@ -63,7 +63,7 @@ internal sealed class Tonstimme
     /// <summary>Blendet aus und nimmt die Stimme hinterher vom Mischer.</summary>
     public void Ausblenden(double sekunden)
     {
-        sekunden = Math.Max(sekunden, 0.012);
+        sekunden = Math.Max(sekunden, NAudioPlayer.AntiKnackSekunden);
         _blende.FadeTo(0, sekunden);
         // The voice ends one second after the fade, e.g. a 2 s fade ends it after 3 s. The delay
         // runs 20 ms longer so the deadline check below has passed when it fires.
@@ -90,7 +90,7 @@ internal sealed class Tonstimme
         Volatile.Write(ref _beendet, 1);
         _mischer.Abmelden(this);
         _vorrat.Versiegen();
-        _blende.FadeTo(0, 0.012);
+        _blende.FadeTo(0, NAudioPlayer.AntiKnackSekunden);
         if (Interlocked.Exchange(ref _gemeldet, 1) != 0) return;
         try { Beendet?.Invoke(fehler); }
         catch (Exception) { /* ein Fehler beim Zuhörer darf den Thread nicht sprengen */ }
