@@ -66,7 +66,7 @@ internal sealed class Tonvorrat : ISampleProvider
     public Exception? Fehler => _fehler;
 
     /// <summary>Der Reader ist geschlossen oder dem Schließen versprochen.</summary>
-    public bool Versiegt => Volatile.Read(ref _stand) >= 2;
+    public bool Versiegt => Volatile.Read(ref _stand) >= Aus;
 
     /// <summary>Wie oft ein Abruf mehr angefordert hat, als der Vorrat hielt.</summary>
     public static long Aussetzer => Interlocked.Read(ref _aussetzer);
@@ -190,7 +190,7 @@ internal sealed class Tonvorrat : ISampleProvider
     public int Read(float[] buffer, int offset, int count)
     {
         int gelesen;
-        bool zuEnde, dreiviertelnVoll;
+        bool zuEnde, platzFuerBlock;
         lock (_sperre)
         {
             gelesen = Math.Min(count, _fuell);
@@ -200,7 +200,7 @@ internal sealed class Tonvorrat : ISampleProvider
             _lesePos = (_lesePos + gelesen) % _ring.Length;
             _fuell -= gelesen;
             zuEnde = _zuEnde;
-            dreiviertelnVoll = _ring.Length - _fuell >= Block;
+            platzFuerBlock = _ring.Length - _fuell >= Block;
             // Each of the last Auslauf frames is scaled by the frames still following it divided
             // by Auslauf, and the ramp continues across later calls. E.g. 0 left after 512 frames
             // read: the first gets 511/529, the last 0.
@@ -218,7 +218,7 @@ internal sealed class Tonvorrat : ISampleProvider
         // At the end the real count is returned, so a short read tells downstream the file has
         // ended. Before that, gaps are filled with silence and counted as dropouts.
         if (zuEnde) return gelesen;
-        if (dreiviertelnVoll) lock (_wach) Monitor.Pulse(_wach);
+        if (platzFuerBlock) lock (_wach) Monitor.Pulse(_wach);
         if (gelesen < count) { Array.Clear(buffer, offset + gelesen, count - gelesen); Interlocked.Increment(ref _aussetzer); }
         return count;                    // bis zum Ende lückenlos, fehlende Samples als Stille
     }
