@@ -39,8 +39,8 @@ public class MainWindowViewModel : INotifyPropertyChanged
 
     public ObservableCollection<string> ChapterButtons
     {
-        get => _sectionButtons;
-        set { _sectionButtons = value; OnPropertyChanged(nameof(ChapterButtons)); }
+        get => _chapterButtons;
+        set { _chapterButtons = value; OnPropertyChanged(nameof(ChapterButtons)); }
     }
 
     /// <summary>Die Show: neu, öffnen, speichern, speichern unter.</summary>
@@ -64,7 +64,7 @@ public class MainWindowViewModel : INotifyPropertyChanged
 
  
     private string _activeButtonTag;
-    private ObservableCollection<string> _sectionButtons;
+    private ObservableCollection<string> _chapterButtons;
 
     /// <summary>"Rückgängig machen": die letzte Änderung zurücknehmen</summary>
     public ICommand UndoCommand { get; }
@@ -76,8 +76,7 @@ public class MainWindowViewModel : INotifyPropertyChanged
     {
         get
         {
-            var test = GameService.Current.Undo;
-            var worum = test.NextDescription;
+            var worum = GameService.Current.Undo.NextDescription;
             return worum == null ? "Nothing to undo  (Ctrl+Z)" : $"Undo: {worum}  (Ctrl+Z)";
         }
     }
@@ -87,8 +86,7 @@ public class MainWindowViewModel : INotifyPropertyChanged
     {
         get
         {
-            var test = GameService.Current.Undo;
-            var worum = test.NextRedoDescription;
+            var worum = GameService.Current.Undo.NextRedoDescription;
             return worum == null ? "Nothing to redo  (Ctrl+Y)" : $"Redo: {worum}  (Ctrl+Y)";
         }
     }
@@ -233,17 +231,17 @@ public class MainWindowViewModel : INotifyPropertyChanged
 
     private void ShowOeffnen()
     {
-        var panel = new Microsoft.Win32.OpenFileDialog
+        var dialog = new Microsoft.Win32.OpenFileDialog
         {
             Title = "Open show",
             Filter = "DaldeTix show (*.daldetix)|*.daldetix",
             InitialDirectory = Directory.Exists(ShowDatei.Vorschlagsordner) ? ShowDatei.Vorschlagsordner : null,
         };
-        if (panel.ShowDialog() != true) return;
+        if (dialog.ShowDialog() != true) return;
 
         // A backup is only made when the current state is not already held in its own show.
         var sichern = !ShowDatei.StehtInSeinerShow(true);
-        if (!Frage($"Open \"{Path.GetFileNameWithoutExtension(panel.FileName)}\"?" +
+        if (!Frage($"Open \"{Path.GetFileNameWithoutExtension(dialog.FileName)}\"?" +
                    "\n\n" + SicherungsHinweis(sichern) + "DaldeTix restarts to load the show.", "Open show"))
             return;
 
@@ -256,7 +254,7 @@ public class MainWindowViewModel : INotifyPropertyChanged
             // Stumm stellen, bevor die Show gewechselt wird.
             GameService.Current.Audio.StopAll(0);
 
-            ShowDatei.Laden(panel.FileName);
+            ShowDatei.Laden(dialog.FileName);
         }
         catch (Exception e)
         {
@@ -310,7 +308,7 @@ public class MainWindowViewModel : INotifyPropertyChanged
         // The folder is created so the dialog can start in it. If it already exists, this does
         // nothing.
         Directory.CreateDirectory(ordner);
-        var panel = new Microsoft.Win32.SaveFileDialog
+        var dialog = new Microsoft.Win32.SaveFileDialog
         {
             Title = titel,
             Filter = "DaldeTix show (*.daldetix)|*.daldetix",
@@ -318,11 +316,11 @@ public class MainWindowViewModel : INotifyPropertyChanged
             FileName = vorschlag,
             OverwritePrompt = false, // gefragt wird unten, für das endgültige Ziel
         };
-        if (panel.ShowDialog() != true) return null; // Abbrechen verändert nichts
+        if (dialog.ShowDialog() != true) return null; // Abbrechen verändert nichts
 
         // ZielFuer can change the chosen path, so the overwrite question checks the final path,
         // not the one the dialog showed.
-        var neu = ShowDatei.ZielFuer(panel.FileName);
+        var neu = ShowDatei.ZielFuer(dialog.FileName);
         if (System.IO.File.Exists(neu))
             if (!Frage($"The show \"{System.IO.Path.GetFileNameWithoutExtension(neu)}\" already exists " +
                        $"in\n{System.IO.Path.GetDirectoryName(neu)}\n\nReplace it?", "Save show"))
