@@ -81,16 +81,16 @@ public sealed class PickLists : INotifyPropertyChanged
     /// <summary>
     /// Übernimmt die gerade definierten Kapitel in alle Auswahllisten, die Kapitel nennen.
     /// </summary>
-    public void RefreshChapters(IEnumerable<string> sectionNames)
+    public void RefreshChapters(IEnumerable<string> chapterNames)
     {
-        var alle = sectionNames.ToList();
+        var alle = chapterNames.ToList();
 
         Sync(Chapters, alle);
 
         // Der Prolog ist weder Quelle noch Ziel einer Weiche. Für Regeln steht <c>Global</c>
         // immer vorn und kommt nur einmal vor.
         Sync(StoryChapters, alle.Where(n => !DaldeTix.Core.Game.Chapter.IsPrologName(n)));
-        // Any case variant of "Global" among the sections is dropped, so exactly one "Global"
+        // Any case variant of "Global" among the chapters is dropped, so exactly one "Global"
         // leads the list. For example, ["Global", "Intro", "global"] becomes ["Global", "Intro"].
         Sync(RuleChapters, new[] { "Global" }.Concat(alle.Where(n =>
             !string.Equals(n, "Global", System.StringComparison.OrdinalIgnoreCase))));
@@ -199,7 +199,7 @@ public sealed class PickLists : INotifyPropertyChanged
     public void RefreshDisplayPages()
     {
         // "@panel" always comes first, even when the folder is missing or reading it throws.
-        var zahlen = new List<string> { "@panel" };
+        var seiten = new List<string> { "@panel" };
         try
         {
             var ordner = AppPaths.DisplayContentFolder;
@@ -207,11 +207,11 @@ public sealed class PickLists : INotifyPropertyChanged
             {
                 // Subfolders come before loose files, and each group is sorted on its own. A
                 // folder is listed by its name, a file with its ".html" extension.
-                zahlen.AddRange(Directory.GetDirectories(ordner)
+                seiten.AddRange(Directory.GetDirectories(ordner)
                     .Where(d => File.Exists(Path.Combine(d, "index.html")))
                     .Select(Path.GetFileName).OrderBy(n => n,
                         StringComparer.CurrentCultureIgnoreCase));
-                zahlen.AddRange(Directory.GetFiles(ordner, "*.html")
+                seiten.AddRange(Directory.GetFiles(ordner, "*.html")
                     .Select(Path.GetFileName).OrderBy(n => n,
                         StringComparer.CurrentCultureIgnoreCase));
             }
@@ -219,7 +219,7 @@ public sealed class PickLists : INotifyPropertyChanged
         catch (IOException)
         {
         }
-        Sync(DisplayPages, zahlen);
+        Sync(DisplayPages, seiten);
     }
 
     /// <summary>Video, Bild und Tonfeld speisen sich aus der Gesamtliste der Mediendateien.</summary>
