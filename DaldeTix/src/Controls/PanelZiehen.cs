@@ -196,22 +196,22 @@ public sealed class PanelZiehen
         var wo = Ziel(plaetze.Select(p => (p.R, p.Breit)).ToList(), zeiger);
         // Verstecken also clears _wohin, so releasing here drops nothing.
         if (wo == null) { Verstecken(); return; }
-        int idx = wo.Value.Idx; bool voll = wo.Value.Nach;
+        int idx = wo.Value.Idx; bool nach = wo.Value.Nach;
         var (eintrag, r, breit) = plaetze[idx];
-        _wohin = (eintrag, voll);
+        _wohin = (eintrag, nach);
         if (breit)
         {
             // The line sits 4 px outside the place, in the gap.
-            double y = voll ? r.Bottom + 4 : r.Top - 4;
+            double y = nach ? r.Bottom + 4 : r.Top - 4;
             Linie(r.Left, y, r.Right, y);
         }
         else
         {
-            double x = voll ? r.Right + 4 : r.Left - 4;
+            double x = nach ? r.Right + 4 : r.Left - 4;
             Linie(x, r.Top, x, r.Bottom);
         }
         // Hinter einem breiten Abschnittskopf abgelegt, gehoert der Eintrag zu diesem Abschnitt.
-        object? kopf = breit && _istAbschnitt(eintrag) && voll ? eintrag : KopfVon(eintrag);
+        object? kopf = breit && _istAbschnitt(eintrag) && nach ? eintrag : KopfVon(eintrag);
         if (kopf != null && Abschnittsflaeche(kopf) is { } flaeche) Hinterlegen(flaeche);
         else _zielflaeche.Visibility = Visibility.Collapsed;
     }
@@ -312,8 +312,8 @@ public sealed class PanelZiehen
         var w = plaetze[idx].R;
         // Wide places split at their vertical middle, narrow ones at their horizontal middle. True
         // means after the place.
-        bool voll = plaetze[idx].Breit ? zeiger.Y > w.Top + w.Height / 2 : zeiger.X > w.Left + w.Width / 2;
-        return (idx, voll);
+        bool nach = plaetze[idx].Breit ? zeiger.Y > w.Top + w.Height / 2 : zeiger.X > w.Left + w.Width / 2;
+        return (idx, nach);
     }
 
     /// Die Abschnittsregel: der senkrecht naechste Block gewinnt; ob davor oder danach,
