@@ -26,14 +26,14 @@ public sealed class MerkeroptionenConverter : IMultiValueConverter
 
         // The one-slot array is a changeable box per variable. Entries go away with the variable,
         // because the table holds its keys weakly.
-        var definitionsspeicher = Zuletzt.GetValue(merker, _ => new string[1][]);
+        var fach = Zuletzt.GetValue(merker, _ => new string[1][]);
         // A new copy is made only when the options differ. Unchanged options return the very same
         // array instance to the binding.
-        if (definitionsspeicher[0] is null ||
-            !definitionsspeicher[0].SequenceEqual(merker.Options))
-            definitionsspeicher[0] = merker.Options.ToArray();
+        if (fach[0] is null ||
+            !fach[0].SequenceEqual(merker.Options))
+            fach[0] = merker.Options.ToArray();
 
-        return definitionsspeicher[0];
+        return fach[0];
     }
 
     public object[] ConvertBack(
