@@ -229,7 +229,7 @@ public abstract class DmxEintrag : DmxZeile
     public abstract string Name { get; set; }
 }
 
-/// <summary>A decoder - a physical device owning a run of consecutive channels (#72). Selecting it
+/// <summary>A decoder - a physical device owning a run of consecutive channels. Selecting it
 /// shows that decoder's channels as one surface on the Channels tab (DmxViewModel.DecoderItem);
 /// the channel widgets themselves remain DmxFixtureItem, placed once, consulted by both that
 /// surface and the Fixtures catalogue - the decoder groups them rather than duplicating any.</summary>
