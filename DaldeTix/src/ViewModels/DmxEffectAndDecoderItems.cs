@@ -275,7 +275,7 @@ public sealed class DmxDecoderItem : DmxEintrag
             // The offset is taken from the clamped target, so typing 0 or 600 moves the decoder to
             // 1 or 512; with a lowest address of 10, a target of 4 gives an offset of -6 for every
             // lamp.
-            var versatz = Math.Clamp(value, 1, 512) - Address;
+            var versatz = Math.Clamp(value, 1, DmxUniverse.Channels) - Address;
             if (versatz == 0 || Lamps.Count == 0)
             {
                 Melde();
@@ -285,7 +285,7 @@ public sealed class DmxDecoderItem : DmxEintrag
             // Refused before anything moves - a partial success (rebasing some of the decoder's
             // lamps but leaving its tallest one run off the end of the universe) reads as a
             // move that happened rather than one refused outright.
-            if (Lamps.Max(l => l.Model.LastAddress) + versatz > 512)
+            if (Lamps.Max(l => l.Model.LastAddress) + versatz > DmxUniverse.Channels)
             {
                 _seite.Meldung($"From address {value} the decoder does not fit - the line ends at 512.");
                 Melde();
@@ -358,7 +358,7 @@ public sealed class DmxDecoderItem : DmxEintrag
         // The new lamp goes right after the last lamp's final channel, or on the decoder's address
         // when it has none, where Address reads 1.
         var adresse = letzte is null ? Address : letzte.LastAddress + 1;
-        if (adresse > 512)
+        if (adresse > DmxUniverse.Channels)
         {
             _seite.Meldung("The line ends at 512 - no room for another channel.");
             return;
@@ -371,8 +371,8 @@ public sealed class DmxDecoderItem : DmxEintrag
         while (_seite.S.IsNameTaken(DmxFixtureTypes.DecoderLampName(_name, kanal)))
             kanal++;
         var name = DmxFixtureTypes.DecoderLampName(_name, kanal);
-        var modell = new DmxFixture { Name = name, Device = _name, Type = "Dimmer", Address = adresse,
-            Channels = DmxFixtureTypes.ChannelsOf("Dimmer") };
+        var modell = new DmxFixture { Name = name, Device = _name, Type = DmxFixtureTypes.Dimmer, Address = adresse,
+            Channels = DmxFixtureTypes.ChannelsOf(DmxFixtureTypes.Dimmer) };
         _seite.Merken($"Added a lamp to \"{_name}\"");
         // The model is inserted right after the decoder's last lamp, so the decoder's channels
         // stay together in the fixture list; with no lamp it goes to the end.

@@ -33,7 +33,7 @@ public sealed class DmxFixtureItem : DmxEintrag
         get => Model.Address;
         set
         {
-            var adresse = Math.Clamp(value, 1, 512 - (Model.LastAddress - Model.Address));
+            var adresse = Math.Clamp(value, 1, DmxUniverse.Channels - (Model.LastAddress - Model.Address));
             if (adresse == Model.Address)
             {
                 Melde();

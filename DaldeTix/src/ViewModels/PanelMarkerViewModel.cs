@@ -96,7 +96,7 @@ public sealed class PanelMarkerViewModel : PanelEntryViewModel
         var definition = string.IsNullOrWhiteSpace(Item.Name) ? null : variables.Find(Item.Name);
 
         IsLive = live;
-        Label = string.IsNullOrWhiteSpace(Item.LabelOrName) ? "(not set)" : PanelText.Wrap(Item.LabelOrName, 38);
+        Label = string.IsNullOrWhiteSpace(Item.LabelOrName) ? "(not set)" : PanelText.Wrap(Item.LabelOrName, PanelText.MaxLineLength);
         IsOption = definition?.Type == VariableType.Option;
         IsOnOff = definition?.Type == VariableType.OnOff;
         // A marker with no defined variable is none of the three kinds.
