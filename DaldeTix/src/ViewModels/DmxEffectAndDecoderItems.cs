@@ -199,7 +199,7 @@ public sealed class DmxEffectItem : DmxZeile
     public double Contrast { get => Model.Contrast; set => Stelle(() => Model.Contrast = Math.Clamp(Math.Round(value, 1), 0.2, 5)); }
 
     /// <summary>How much a group mate's noise agrees, 0 (independent) to 100 (identical), in percent.</summary>
-    public double SyncPercent { get => (double)Math.Round(Model.Sync * 100); set => Stelle(() => Model.Sync = P(value) / 100); }
+    public double SyncPercent { get => Math.Round(Model.Sync * 100); set => Stelle(() => Model.Sync = P(value) / 100); }
 
     /// <summary>Full blackouts per minute - 0 disables dropouts outright.</summary>
     public double DropoutsPerMinute { get => Model.DropoutsPerMinute; set => Stelle(() => Model.DropoutsPerMinute = Math.Clamp(Math.Round(value), 0, 300)); }
