@@ -61,7 +61,7 @@ public sealed class LoopAktionBearbeiter : INotifyPropertyChanged
         set
         {
             // For example, 0 becomes 1 and 5000 becomes 1000.
-            var c = Math.Clamp(value, 1, 1000);
+            var c = Math.Clamp(value, 1, LoopAction.MaxIterations);
             if (c != Model.Count)
             {
                 Regel.VerschachteltMerken("Changed how often a Loop repeats");
