@@ -41,7 +41,7 @@ public sealed class LoopAktionBearbeiter : INotifyPropertyChanged
             Model.Mode = value.Value;
             // While needs a condition; seed one the first time.
             if (Model.Mode == LoopMode.While && Model.Condition is null or AllCondition { Conditions.Count: 0 })
-                Model.Condition = IfAktionBearbeiter.NeueBedingung("variable-is");
+                Model.Condition = IfAktionBearbeiter.NeueBedingung(VariableCondition.KindName);
             // Bedingung and GewaehlteBedingung are raised too, since switching to While may have
             // seeded a condition.
             Melde(nameof(SelectedMode)); Melde(nameof(IsTimes)); Melde(nameof(IsWhile));
