@@ -164,7 +164,7 @@ public sealed class ChannelsViewModel : INotifyPropertyChanged
     public void Select(ChannelRow? zeile)
     {
         _gewaehlt = zeile?.Model.Name;
-        foreach (var zeilen in ChannelRows) zeilen.IsSelected = ReferenceEquals(zeilen, zeile);
+        foreach (var r in ChannelRows) r.IsSelected = ReferenceEquals(r, zeile);
     }
 
     public string Message { get => _message; private set { _message = value; Changed(nameof(Message)); } }
