@@ -138,10 +138,10 @@ namespace DaldeTix.ViewModels
                 }
             }
 
-            var in_gruppe = Model.Fixtures.ToHashSet(StringComparer.OrdinalIgnoreCase);
+            var inGruppe = Model.Fixtures.ToHashSet(StringComparer.OrdinalIgnoreCase);
             foreach (var block in Choices)
             {
-                block.Auffrischen(in_gruppe);
+                block.Auffrischen(inGruppe);
             }
         }
 
