@@ -327,7 +327,7 @@ public sealed class DmxDecoderItem : DmxEintrag
         Lamps.Clear();
         // Lamps are matched to the page's existing widgets by reference, so no channel widget is
         // built twice; a model with no widget is left out.
-        foreach (var f in _seite.S.LampsOf(_name))
+        foreach (var f in _seite.Settings.LampsOf(_name))
         {
             var lampe = _seite.Fixtures.FirstOrDefault(z => ReferenceEquals(z.Model, f));
             if (lampe is not null)
@@ -368,7 +368,7 @@ public sealed class DmxDecoderItem : DmxEintrag
         var kanal = Lamps.Select(l => DmxFixtureTypes.DecoderChannelOf(l.Name, _name) ?? 0).DefaultIfEmpty(0).Max() + 1;
         // A name already in use anywhere is skipped by counting on, so the new lamp never shares a
         // name with another fixture.
-        while (_seite.S.IsNameTaken(DmxFixtureTypes.DecoderLampName(_name, kanal)))
+        while (_seite.Settings.IsNameTaken(DmxFixtureTypes.DecoderLampName(_name, kanal)))
             kanal++;
         var name = DmxFixtureTypes.DecoderLampName(_name, kanal);
         var modell = new DmxFixture { Name = name, Device = _name, Type = DmxFixtureTypes.Dimmer, Address = adresse,
@@ -376,8 +376,8 @@ public sealed class DmxDecoderItem : DmxEintrag
         _seite.Merken($"Added a lamp to \"{_name}\"");
         // The model is inserted right after the decoder's last lamp, so the decoder's channels
         // stay together in the fixture list; with no lamp it goes to the end.
-        _seite.S.Fixtures.Insert(letzte is null ? _seite.S.Fixtures.Count : _seite.S.Fixtures.IndexOf(letzte) + 1, modell);
-        _seite.S.FindGroup(_name)?.Fixtures.Add(name);
+        _seite.Settings.Fixtures.Insert(letzte is null ? _seite.Settings.Fixtures.Count : _seite.Settings.Fixtures.IndexOf(letzte) + 1, modell);
+        _seite.Settings.FindGroup(_name)?.Fixtures.Add(name);
         _seite.Fixtures.Add(new DmxFixtureItem(_seite, modell));
         // The lamp list is read in again from the model rather than appended to, so it keeps the
         // order the model gives.
@@ -400,10 +400,10 @@ public sealed class DmxDecoderItem : DmxEintrag
             return;
         }
         _seite.Merken($"Removed \"{lampe.Name}\" from \"{_name}\"");
-        _seite.S.Fixtures.Remove(lampe.Model);
+        _seite.Settings.Fixtures.Remove(lampe.Model);
         // The lamp's name is removed from every group, matched without regard to case, so no group
         // keeps a member that no longer exists.
-        foreach (var gruppe in _seite.S.Groups)
+        foreach (var gruppe in _seite.Settings.Groups)
             gruppe.Fixtures.RemoveAll(n => string.Equals(n, lampe.Name, StringComparison.OrdinalIgnoreCase));
         _seite.Fixtures.Remove(lampe);
         LampenEinlesen();

@@ -61,7 +61,7 @@ public sealed class DmxFixtureItem : DmxEintrag
     {
         get
         {
-            var andere = _seite.S.OverlapsWith(Model).Select(f => f.Name).ToList();
+            var andere = _seite.Settings.OverlapsWith(Model).Select(f => f.Name).ToList();
             return andere.Count == 0 ? null : "Shares DMX addresses with " + string.Join(", ", andere) + ".";
         }
     }

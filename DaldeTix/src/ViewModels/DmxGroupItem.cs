@@ -101,7 +101,7 @@ namespace DaldeTix.ViewModels
         internal void AuswahlAuffrischen()
         {
             AddChoices.Clear();
-            foreach (var fixture in _seite.S.Fixtures)
+            foreach (var fixture in _seite.Settings.Fixtures)
             {
                 // A lamp is offered only when no member matches its name ignoring case, the same
                 // rule AddMember uses to reject duplicates.
@@ -111,7 +111,7 @@ namespace DaldeTix.ViewModels
                 }
             }
 
-            var s = _seite.S;
+            var s = _seite.Settings;
             var blöcke = s.DeviceNames.Select(d => (
                 Kopf: d, Device: true,
                 Namen: s.LampsOf(d).Select(f => f.Name).ToList())).ToList();

@@ -85,7 +85,7 @@ public sealed class DmxViewModel : INotifyPropertyChanged
         Einlesen();
     }
 
-    internal DmxSettings S => _game.Dmx.Settings;
+    internal DmxSettings Settings => _game.Dmx.Settings;
 
     // ===========================================================
     // Lebenszyklus
@@ -116,19 +116,19 @@ public sealed class DmxViewModel : INotifyPropertyChanged
         var szene = SelectedScene?.Name;
 
         Fixtures.Clear();
-        foreach (var f in S.Fixtures)
+        foreach (var f in Settings.Fixtures)
             Fixtures.Add(new DmxFixtureItem(this, f));
         Decoders.Clear();
-        foreach (var d in S.DeviceNames.ToList())
+        foreach (var d in Settings.DeviceNames.ToList())
             Decoders.Add(new DmxDecoderItem(this, d));
         Groups.Clear();
-        foreach (var g in S.Groups)
+        foreach (var g in Settings.Groups)
             Groups.Add(new DmxGroupItem(this, g));
         Effects.Clear();
-        foreach (var e in S.Effects)
+        foreach (var e in Settings.Effects)
             Effects.Add(new DmxEffectItem(this, e));
         Scenes.Clear();
-        foreach (var s in S.Scenes)
+        foreach (var s in Settings.Scenes)
             Scenes.Add(new DmxSceneItem(this, s));
 
         SelectedEffect = Effects.FirstOrDefault(e => e.Name == effekt) ?? Effects.FirstOrDefault();
@@ -246,62 +246,62 @@ public sealed class DmxViewModel : INotifyPropertyChanged
 
     public bool IsEnabled
     {
-        get => S.Enabled;
-        set => Ausgang(value ? "Switched DMX on" : "Switched DMX off", () => S.Enabled = value);
+        get => Settings.Enabled;
+        set => Ausgang(value ? "Switched DMX on" : "Switched DMX off", () => Settings.Enabled = value);
     }
 
     public Option<DmxOutputKind>? SelectedOutput
     {
-        get => OutputChoices.FirstOrDefault(o => o.Value == S.Output);
+        get => OutputChoices.FirstOrDefault(o => o.Value == Settings.Output);
         set
         {
-            if (value is null || value.Value == S.Output) return;
-            Ausgang("Changed the DMX output", () => S.Output = value.Value);
+            if (value is null || value.Value == Settings.Output) return;
+            Ausgang("Changed the DMX output", () => Settings.Output = value.Value);
         }
     }
 
-    public bool IsUsb => S.Output == DmxOutputKind.UsbPro;
-    public bool IsArtNet => S.Output == DmxOutputKind.ArtNet;
-    public bool IsSacn => S.Output == DmxOutputKind.Sacn;
+    public bool IsUsb => Settings.Output == DmxOutputKind.UsbPro;
+    public bool IsArtNet => Settings.Output == DmxOutputKind.ArtNet;
+    public bool IsSacn => Settings.Output == DmxOutputKind.Sacn;
 
     public string ArtNetAddress
     {
-        get => S.ArtNetAddress;
-        set => Ausgang("Changed the Art-Net address", () => S.ArtNetAddress = (value ?? string.Empty).Trim());
+        get => Settings.ArtNetAddress;
+        set => Ausgang("Changed the Art-Net address", () => Settings.ArtNetAddress = (value ?? string.Empty).Trim());
     }
 
     public int ArtNetUniverse
     {
-        get => S.ArtNetUniverse;
-        set => Ausgang("Changed the Art-Net universe", () => S.ArtNetUniverse = Math.Clamp(value, 0, 32767));
+        get => Settings.ArtNetUniverse;
+        set => Ausgang("Changed the Art-Net universe", () => Settings.ArtNetUniverse = Math.Clamp(value, 0, 32767));
     }
 
     public string SacnAddress
     {
-        get => S.SacnAddress;
-        set => Ausgang("Changed the sACN address", () => S.SacnAddress = (value ?? string.Empty).Trim());
+        get => Settings.SacnAddress;
+        set => Ausgang("Changed the sACN address", () => Settings.SacnAddress = (value ?? string.Empty).Trim());
     }
 
     public int SacnUniverse
     {
-        get => S.SacnUniverse;
-        set => Ausgang("Changed the sACN universe", () => S.SacnUniverse = Math.Clamp(value, 1, 63999));
+        get => Settings.SacnUniverse;
+        set => Ausgang("Changed the sACN universe", () => Settings.SacnUniverse = Math.Clamp(value, 1, 63999));
     }
 
     public string NetworkInterface
     {
-        get => S.NetworkInterface;
-        set => Ausgang("Changed the network interface", () => S.NetworkInterface = (value ?? string.Empty).Trim());
+        get => Settings.NetworkInterface;
+        set => Ausgang("Changed the network interface", () => Settings.NetworkInterface = (value ?? string.Empty).Trim());
     }
 
     /// <summary>The chosen adapter; the drop-down keeps it through Wertwahl, also when the list is read again.</summary>
     public string UsbSerial
     {
-        get => S.UsbSerial;
+        get => Settings.UsbSerial;
         set
         {
-            if (value is null || value == S.UsbSerial) return;
-            Ausgang("Changed the USB DMX adapter", () => S.UsbSerial = value);
+            if (value is null || value == Settings.UsbSerial) return;
+            Ausgang("Changed the USB DMX adapter", () => Settings.UsbSerial = value);
         }
     }
 
@@ -325,8 +325,8 @@ public sealed class DmxViewModel : INotifyPropertyChanged
         UsbAdapters.Add(new UsbAdapterOption(string.Empty, "The first adapter found"));
         foreach (var a in gefunden)
             UsbAdapters.Add(new UsbAdapterOption(a.Serial, a.Label));
-        if (!string.IsNullOrWhiteSpace(S.UsbSerial) && UsbAdapters.All(a => a.Value != S.UsbSerial))
-            UsbAdapters.Add(new UsbAdapterOption(S.UsbSerial, UsbProSink.LabelOf(S.UsbSerial) + " (not connected)"));
+        if (!string.IsNullOrWhiteSpace(Settings.UsbSerial) && UsbAdapters.All(a => a.Value != Settings.UsbSerial))
+            UsbAdapters.Add(new UsbAdapterOption(Settings.UsbSerial, UsbProSink.LabelOf(Settings.UsbSerial) + " (not connected)"));
         UsbProblem = fehler;
         Melde(nameof(UsbProblem));
     }
@@ -350,17 +350,17 @@ public sealed class DmxViewModel : INotifyPropertyChanged
     private void DecoderHinzufuegen()
     {
         var name = FreierName(DmxFixtureTypes.DecoderDefaultName,
-            n => S.IsNameTaken(n) || S.DeviceNames.Contains(n, StringComparer.OrdinalIgnoreCase));
+            n => Settings.IsNameTaken(n) || Settings.DeviceNames.Contains(n, StringComparer.OrdinalIgnoreCase));
         var lampe = new DmxFixture
         {
             Name = DmxFixtureTypes.DecoderLampName(name, 1), Device = name, Type = DmxFixtureTypes.Dimmer,
             Channels = DmxFixtureTypes.ChannelsOf(DmxFixtureTypes.Dimmer),
         };
-        lampe.Address = S.NextFreeAddress(lampe.Channels.Count);
+        lampe.Address = Settings.NextFreeAddress(lampe.Channels.Count);
         Merken($"Added decoder \"{name}\"");
-        S.Fixtures.Add(lampe);
+        Settings.Fixtures.Add(lampe);
         // The decoder is a target of its own through the group of its name.
-        S.Groups.Add(new DmxGroup { Name = name, Fixtures = [lampe.Name] });
+        Settings.Groups.Add(new DmxGroup { Name = name, Fixtures = [lampe.Name] });
         Speichern();
         Einlesen();
         ZieleNachAussen();
@@ -372,9 +372,9 @@ public sealed class DmxViewModel : INotifyPropertyChanged
         if (decoder is null) return;
         Merken($"Deleted decoder \"{decoder.Name}\"");
         var namen = decoder.Lamps.Select(l => l.Name).ToHashSet(StringComparer.OrdinalIgnoreCase);
-        S.Fixtures.RemoveAll(f => string.Equals(f.Device, decoder.Name, StringComparison.OrdinalIgnoreCase));
-        S.Groups.RemoveAll(g => string.Equals(g.Name, decoder.Name, StringComparison.OrdinalIgnoreCase));
-        foreach (var g in S.Groups)
+        Settings.Fixtures.RemoveAll(f => string.Equals(f.Device, decoder.Name, StringComparison.OrdinalIgnoreCase));
+        Settings.Groups.RemoveAll(g => string.Equals(g.Name, decoder.Name, StringComparison.OrdinalIgnoreCase));
+        foreach (var g in Settings.Groups)
             g.Fixtures.RemoveAll(namen.Contains);
         Speichern();
         Einlesen();
@@ -386,10 +386,10 @@ public sealed class DmxViewModel : INotifyPropertyChanged
     private void LampeHinzufuegen(string typ)
     {
         var kanaele = DmxFixtureTypes.ChannelsOf(typ);
-        var name = FreierName(typ == DmxFixtureTypes.Custom ? "Fixture" : typ, n => S.IsNameTaken(n));
-        var lampe = new DmxFixture { Name = name, Type = typ, Channels = kanaele, Address = S.NextFreeAddress(kanaele.Count) };
+        var name = FreierName(typ == DmxFixtureTypes.Custom ? "Fixture" : typ, n => Settings.IsNameTaken(n));
+        var lampe = new DmxFixture { Name = name, Type = typ, Channels = kanaele, Address = Settings.NextFreeAddress(kanaele.Count) };
         Merken($"Added fixture \"{name}\"");
-        S.Fixtures.Add(lampe);
+        Settings.Fixtures.Add(lampe);
         Fixtures.Add(new DmxFixtureItem(this, lampe));
         WarnungenAuffrischen();
         Speichern();
@@ -401,8 +401,8 @@ public sealed class DmxViewModel : INotifyPropertyChanged
     {
         if (lampe is null) return;
         Merken($"Deleted fixture \"{lampe.Name}\"");
-        S.Fixtures.Remove(lampe.Model);
-        foreach (var g in S.Groups)
+        Settings.Fixtures.Remove(lampe.Model);
+        foreach (var g in Settings.Groups)
             g.Fixtures.RemoveAll(n => string.Equals(n, lampe.Name, StringComparison.OrdinalIgnoreCase));
         Fixtures.Remove(lampe);
         WarnungenAuffrischen();
@@ -417,15 +417,15 @@ public sealed class DmxViewModel : INotifyPropertyChanged
         neu = (neu ?? string.Empty).Trim();
         var alt = lampe.Model.Name;
         if (neu.Length == 0 || neu == alt) return false;
-        if (S.IsNameTaken(neu, lampe.Model))
+        if (Settings.IsNameTaken(neu, lampe.Model))
         {
             Meldung($"\"{neu}\" is already the name of a fixture or group.");
             return false;
         }
         Merken($"Renamed fixture \"{alt}\"");
         lampe.Model.Name = neu;
-        S.RenameInside(alt, neu, isEffect: false);
-        foreach (var g in S.Groups)
+        Settings.RenameInside(alt, neu, isEffect: false);
+        foreach (var g in Settings.Groups)
             for (var i = 0; i < g.Fixtures.Count; i++)
                 if (string.Equals(g.Fixtures[i], alt, StringComparison.OrdinalIgnoreCase)) g.Fixtures[i] = neu;
         RegelnNachfuehren(DmxRenamer.RenameTarget(_game.Rules, alt, neu));
@@ -444,21 +444,21 @@ public sealed class DmxViewModel : INotifyPropertyChanged
         neu = (neu ?? string.Empty).Trim();
         var alt = decoder.Name;
         if (neu.Length == 0 || neu == alt) return false;
-        var gruppe = S.FindGroup(alt);
-        if (S.DeviceNames.Any(d => !string.Equals(d, alt, StringComparison.OrdinalIgnoreCase)
+        var gruppe = Settings.FindGroup(alt);
+        if (Settings.DeviceNames.Any(d => !string.Equals(d, alt, StringComparison.OrdinalIgnoreCase)
                                    && string.Equals(d, neu, StringComparison.OrdinalIgnoreCase))
-            || S.IsNameTaken(neu, gruppe))
+            || Settings.IsNameTaken(neu, gruppe))
         {
             Meldung($"\"{neu}\" is already in use.");
             return false;
         }
         Merken($"Renamed decoder \"{alt}\"");
-        foreach (var lampe in S.LampsOf(alt))
+        foreach (var lampe in Settings.LampsOf(alt))
             lampe.Device = neu;
         if (gruppe is not null)
         {
             gruppe.Name = neu;
-            S.RenameInside(alt, neu, isEffect: false);
+            Settings.RenameInside(alt, neu, isEffect: false);
             RegelnNachfuehren(DmxRenamer.RenameTarget(_game.Rules, alt, neu));
             Groups.FirstOrDefault(g => ReferenceEquals(g.Model, gruppe))?.NameGeaendert();
         }
@@ -479,10 +479,10 @@ public sealed class DmxViewModel : INotifyPropertyChanged
 
     private void GruppeHinzufuegen()
     {
-        var name = FreierName("Group", n => S.IsNameTaken(n));
+        var name = FreierName("Group", n => Settings.IsNameTaken(n));
         Merken($"Added group \"{name}\"");
         var gruppe = new DmxGroup { Name = name };
-        S.Groups.Add(gruppe);
+        Settings.Groups.Add(gruppe);
         Groups.Add(new DmxGroupItem(this, gruppe));
         Speichern();
         ZieleNachAussen();
@@ -492,7 +492,7 @@ public sealed class DmxViewModel : INotifyPropertyChanged
     {
         if (gruppe is null) return;
         Merken($"Deleted group \"{gruppe.Name}\"");
-        S.Groups.Remove(gruppe.Model);
+        Settings.Groups.Remove(gruppe.Model);
         Groups.Remove(gruppe);
         Speichern();
         ZieleNachAussen();
@@ -504,14 +504,14 @@ public sealed class DmxViewModel : INotifyPropertyChanged
         neu = (neu ?? string.Empty).Trim();
         var alt = gruppe.Model.Name;
         if (neu.Length == 0 || neu == alt) return;
-        if (S.IsNameTaken(neu, gruppe.Model))
+        if (Settings.IsNameTaken(neu, gruppe.Model))
         {
             Meldung($"\"{neu}\" is already the name of a fixture or group.");
             return;
         }
         Merken($"Renamed group \"{alt}\"");
         gruppe.Model.Name = neu;
-        S.RenameInside(alt, neu, isEffect: false);
+        Settings.RenameInside(alt, neu, isEffect: false);
         RegelnNachfuehren(DmxRenamer.RenameTarget(_game.Rules, alt, neu));
         Speichern();
         gruppe.NameGeaendert();
@@ -541,11 +541,11 @@ public sealed class DmxViewModel : INotifyPropertyChanged
 
     private void EffektHinzufuegen()
     {
-        var name = FreierName("Effect", n => S.FindEffect(n) != null);
+        var name = FreierName("Effect", n => Settings.FindEffect(n) != null);
         Merken($"Added effect \"{name}\"");
         var effekt = new DmxEffect { Name = name };
         DmxEffectPresets.For(effekt.Kind).FirstOrDefault()?.Apply(effekt);
-        S.Effects.Add(effekt);
+        Settings.Effects.Add(effekt);
         var zeile = new DmxEffectItem(this, effekt);
         Effects.Add(zeile);
         SelectedEffect = zeile;
@@ -558,7 +558,7 @@ public sealed class DmxViewModel : INotifyPropertyChanged
         if (effekt is null) return;
         Merken($"Deleted effect \"{effekt.Name}\"");
         var index = Effects.IndexOf(effekt);
-        S.Effects.Remove(effekt.Model);
+        Settings.Effects.Remove(effekt.Model);
         Effects.Remove(effekt);
         SelectedEffect = Effects.ElementAtOrDefault(Math.Min(index, Effects.Count - 1));
         Speichern();
@@ -571,14 +571,14 @@ public sealed class DmxViewModel : INotifyPropertyChanged
         neu = (neu ?? string.Empty).Trim();
         var alt = effekt.Model.Name;
         if (neu.Length == 0 || neu == alt) return;
-        if (S.Effects.Any(e => e != effekt.Model && string.Equals(e.Name, neu, StringComparison.OrdinalIgnoreCase)))
+        if (Settings.Effects.Any(e => e != effekt.Model && string.Equals(e.Name, neu, StringComparison.OrdinalIgnoreCase)))
         {
             Meldung($"\"{neu}\" is already the name of another effect.");
             return;
         }
         Merken($"Renamed effect \"{alt}\"");
         effekt.Model.Name = neu;
-        S.RenameInside(alt, neu, isEffect: true);
+        Settings.RenameInside(alt, neu, isEffect: true);
         RegelnNachfuehren(DmxRenamer.RenameEffect(_game.Rules, alt, neu));
         Speichern();
         ZieleNachAussen();
@@ -593,8 +593,8 @@ public sealed class DmxViewModel : INotifyPropertyChanged
     public ICommand AddSceneEntryCommand { get; }
     public ICommand RemoveSceneEntryCommand { get; }
 
-    public IEnumerable<string> TargetNames => S.TargetNames;
-    public IEnumerable<string> EffectNames => S.Effects.Select(e => e.Name).Where(n => !string.IsNullOrWhiteSpace(n));
+    public IEnumerable<string> TargetNames => Settings.TargetNames;
+    public IEnumerable<string> EffectNames => Settings.Effects.Select(e => e.Name).Where(n => !string.IsNullOrWhiteSpace(n));
 
     /// <summary>The target and effect the next scene entry is made of.</summary>
     public string? NewEntryTarget { get; set; }
@@ -608,10 +608,10 @@ public sealed class DmxViewModel : INotifyPropertyChanged
 
     private void SzeneHinzufuegen()
     {
-        var name = FreierName("Scene", n => S.FindScene(n) != null);
+        var name = FreierName("Scene", n => Settings.FindScene(n) != null);
         Merken($"Added scene \"{name}\"");
         var szene = new DmxScene { Name = name };
-        S.Scenes.Add(szene);
+        Settings.Scenes.Add(szene);
         var zeile = new DmxSceneItem(this, szene);
         Scenes.Add(zeile);
         SelectedScene = zeile;
@@ -622,7 +622,7 @@ public sealed class DmxViewModel : INotifyPropertyChanged
     {
         if (szene is null) return;
         Merken($"Deleted scene \"{szene.Name}\"");
-        S.Scenes.Remove(szene.Model);
+        Settings.Scenes.Remove(szene.Model);
         Scenes.Remove(szene);
         SelectedScene = Scenes.FirstOrDefault();
         Speichern();
@@ -633,7 +633,7 @@ public sealed class DmxViewModel : INotifyPropertyChanged
         neu = (neu ?? string.Empty).Trim();
         var alt = szene.Model.Name;
         if (neu.Length == 0 || neu == alt) return false;
-        if (S.Scenes.Any(s => s != szene.Model && string.Equals(s.Name, neu, StringComparison.OrdinalIgnoreCase)))
+        if (Settings.Scenes.Any(s => s != szene.Model && string.Equals(s.Name, neu, StringComparison.OrdinalIgnoreCase)))
         {
             Meldung($"\"{neu}\" is already the name of another scene.");
             return false;
