@@ -86,7 +86,7 @@ public sealed class DisplaysViewModel : INotifyPropertyChanged
     }
 
     internal DisplayService Dienst => _game.Display;
-    internal DisplaySettings S => Dienst.Settings;
+    internal DisplaySettings Settings => Dienst.Settings;
 
     // ===========================================================
     // Lebenszyklus
@@ -126,16 +126,16 @@ public sealed class DisplaysViewModel : INotifyPropertyChanged
 
     public bool IsEnabled
     {
-        get => S.Enabled;
+        get => Settings.Enabled;
         set
         {
-            if (S.Enabled == value)
+            if (Settings.Enabled == value)
                 return;
 
             // The undo snapshot is taken before the change and the save comes after it. The other
             // editing methods keep the same order.
             Merken(value ? "Switched Displays on" : "Switched Displays off");
-            S.Enabled = value;
+            Settings.Enabled = value;
             Speichern();
             _game.WriteLog(value ? "Displays switched on." : "Displays switched off.");
 
@@ -146,7 +146,7 @@ public sealed class DisplaysViewModel : INotifyPropertyChanged
 
     public string Port
     {
-        get => S.Port.ToString(CultureInfo.InvariantCulture);
+        get => Settings.Port.ToString(CultureInfo.InvariantCulture);
         set
         {
             var text = (value ?? string.Empty).Trim();
@@ -163,11 +163,11 @@ public sealed class DisplaysViewModel : INotifyPropertyChanged
             }
 
             // Entering the current port again adds no undo step.
-            if (port == S.Port)
+            if (port == Settings.Port)
                 return;
 
             Merken("Changed the display port");
-            S.Port = port;
+            Settings.Port = port;
             Speichern();
 
             Melde();
@@ -203,7 +203,7 @@ public sealed class DisplaysViewModel : INotifyPropertyChanged
 
         // Monitore, an denen ein Bildschirm hängt, die aber nicht mehr angeschlossen sind
         foreach (DaldeTix.Display.DisplayDevice d
-                 in S.Displays.Where(d => !string.IsNullOrEmpty(d.Monitor)
+                 in Settings.Displays.Where(d => !string.IsNullOrEmpty(d.Monitor)
                                           && neu.All(c => !c.Equals(new MonitorChoice(d.Monitor, null)))))
         {
             // A stored monitor that is unplugged stays in the list, so its display still shows its
@@ -241,7 +241,7 @@ public sealed class DisplaysViewModel : INotifyPropertyChanged
         // undo step, so one undo restores both pairings.
         DisplayDevice? verdraengt = wahl.DeviceName.Length == 0
             ? null
-            : S.Displays.FirstOrDefault(d => d != zeile.Model && string.Equals(d.Monitor, wahl.DeviceName, StringComparison.OrdinalIgnoreCase));
+            : Settings.Displays.FirstOrDefault(d => d != zeile.Model && string.Equals(d.Monitor, wahl.DeviceName, StringComparison.OrdinalIgnoreCase));
 
         if (verdraengt != null)
             verdraengt.Monitor = string.Empty;
@@ -289,7 +289,7 @@ public sealed class DisplaysViewModel : INotifyPropertyChanged
     /// Der Port, unter dem der Sender gerade zu erreichen ist. Ist der Sendeteil aus, gilt der
     /// gespeicherte.
     /// </summary>
-    internal int AktuellerPort => Dienst.Engine.IsRunning ? Dienst.Engine.Port : S.Port;
+    internal int AktuellerPort => Dienst.Engine.IsRunning ? Dienst.Engine.Port : Settings.Port;
 
     internal string UrlFuer(DisplayDevice d, bool kiosk) => DisplayEngine.AddressFor(_host, AktuellerPort, d, kiosk);
 
@@ -335,7 +335,7 @@ public sealed class DisplaysViewModel : INotifyPropertyChanged
         var gewaehlt = SelectedDisplay?.Name;
 
         Displays.Clear();
-        foreach (DisplayDevice d in S.Displays)
+        foreach (DisplayDevice d in Settings.Displays)
             Displays.Add(new DisplayItem(this, d));
 
         SelectedDisplay = Displays.FirstOrDefault(d => d.Name == gewaehlt) ?? Displays.FirstOrDefault();
@@ -355,9 +355,9 @@ public sealed class DisplaysViewModel : INotifyPropertyChanged
 
         // This runs every second. While a start error or window problem persists, it overwrites
         // any other message, and the start error wins. It applies only while displays are enabled.
-        if (S.Enabled && !Dienst.Engine.IsRunning && !string.IsNullOrEmpty(Dienst.Engine.StartError))
+        if (Settings.Enabled && !Dienst.Engine.IsRunning && !string.IsNullOrEmpty(Dienst.Engine.StartError))
             Meldung(Dienst.Engine.StartError);
-        else if (S.Enabled && !string.IsNullOrEmpty(Dienst.WindowProblem))
+        else if (Settings.Enabled && !string.IsNullOrEmpty(Dienst.WindowProblem))
             Meldung(Dienst.WindowProblem);
     }
 
@@ -370,10 +370,10 @@ public sealed class DisplaysViewModel : INotifyPropertyChanged
 
     private void Hinzufuegen()
     {
-        var d = new DisplayDevice { Name = S.NewName("Display") };
+        var d = new DisplayDevice { Name = Settings.NewName("Display") };
         Merken("Added display \"" + d.Name + "\"");
 
-        S.Displays.Add(d);
+        Settings.Displays.Add(d);
         Speichern();
 
         var zeile = new DisplayItem(this, d);
@@ -394,7 +394,7 @@ public sealed class DisplaysViewModel : INotifyPropertyChanged
         // Deleting row 2 of three selects the new last row, Min(2, 1) = 1. Deleting the only row
         // gives -1 and no selection.
         var index = Displays.IndexOf(zeile);
-        S.Displays.Remove(zeile.Model);
+        Settings.Displays.Remove(zeile.Model);
         Speichern();
 
         Displays.Remove(zeile);
@@ -420,7 +420,7 @@ public sealed class DisplaysViewModel : INotifyPropertyChanged
 
         // Duplicates are checked, ignoring case, against other displays only. The == check above
         // is case-sensitive, so changing just the case of this display's own name is allowed.
-        if (S.Displays.Any(d => d != zeile.Model && string.Equals(d.Name, neu, StringComparison.OrdinalIgnoreCase)))
+        if (Settings.Displays.Any(d => d != zeile.Model && string.Equals(d.Name, neu, StringComparison.OrdinalIgnoreCase)))
         {
             Meldung("\"" + neu + "\" is already the name of another display.");
             return false;
@@ -608,7 +608,7 @@ public sealed class DisplaysViewModel : INotifyPropertyChanged
     /// entry.
     /// </summary>
     public void MoveDisplay(DisplayItem a, DisplayItem b, bool danach)
-        => DmxViewModel.Verschieben(Displays, S.Displays, a, b, danach, z => z.Model);
+        => DmxViewModel.Verschieben(Displays, Settings.Displays, a, b, danach, z => z.Model);
 
     public event PropertyChangedEventHandler? PropertyChanged;
 
