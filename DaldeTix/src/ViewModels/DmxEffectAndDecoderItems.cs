@@ -118,15 +118,15 @@ public sealed class DmxEffectItem : DmxZeile
     /// Percentages are rounded to whole numbers and kept to 0-100; 42.6 becomes 43 and -5 becomes
     /// 0.
     /// </summary>
-    private static double P(double v) => Math.Clamp(Math.Round(v), 0, 100);
+    private static double Prozent(double v) => Math.Clamp(Math.Round(v), 0, 100);
 
     // Every effect carries the same set of terms, each with its own property, so the page can
     // show the fields a kind uses and nothing else.
     /// <summary>The level the effect works around and, for a flicker, falls back to whole.</summary>
-    public double Base { get => Model.Base; set => Stelle(() => Model.Base = P(value)); }
+    public double Base { get => Model.Base; set => Stelle(() => Model.Base = Prozent(value)); }
 
     /// <summary>The swing above the base, and the top end for a chase and a ramp.</summary>
-    public double Depth { get => Model.Depth; set => Stelle(() => Model.Depth = P(value)); }
+    public double Depth { get => Model.Depth; set => Stelle(() => Model.Depth = Prozent(value)); }
 
     /// <summary>Changes per second for a flicker and a chase, and how fast a breathe goes around.</summary>
     // Two hundredths - fine enough that wherever the drag stops lands near the value the field
@@ -139,7 +139,7 @@ public sealed class DmxEffectItem : DmxZeile
     }
 
     /// <summary>How rough Perlin noise's in-between steps are, 0 (a soft sine) to 100 (raw random).</summary>
-    public double Roughness { get => Model.Roughness; set => Stelle(() => Model.Roughness = P(value)); }
+    public double Roughness { get => Model.Roughness; set => Stelle(() => Model.Roughness = Prozent(value)); }
 
     /// <summary>Whether the value, once it has moved, stays moved - the mode latch.</summary>
     public bool Locked { get => Model.Locked; set => Stelle(() => Model.Locked = value); }
@@ -151,26 +151,26 @@ public sealed class DmxEffectItem : DmxZeile
     public double Width { get => Model.Width; set => Stelle(() => Model.Width = Math.Clamp(Math.Round(value), 1, 32)); }
 
     /// <summary>How much a chase's next fixture is already lit before this one has fully faded.</summary>
-    public double Fade { get => Model.Fade; set => Stelle(() => Model.Fade = P(value)); }
+    public double Fade { get => Model.Fade; set => Stelle(() => Model.Fade = Prozent(value)); }
 
     /// <summary>How many seconds one pass around a ramp, or one breath, takes.</summary>
     public double Period { get => Model.Period; set => Stelle(() => Model.Period = Math.Clamp(Math.Round(value, 1), 0.1, 120)); }
 
     /// <summary>What a ramp or a breath starts from - and, on a chase's ends, its bottom.</summary>
-    public double Minimum { get => Model.Minimum; set => Stelle(() => Model.Minimum = P(value)); }
+    public double Minimum { get => Model.Minimum; set => Stelle(() => Model.Minimum = Prozent(value)); }
 
     /// <summary>What a ramp or a breath climbs to - and, for a flicker, the ceiling of its
     /// jitter: how far above its base one change may go.</summary>
-    public double Maximum { get => Model.Maximum; set => Stelle(() => Model.Maximum = P(value)); }
+    public double Maximum { get => Model.Maximum; set => Stelle(() => Model.Maximum = Prozent(value)); }
 
     /// <summary>How far apart a chase's ends are.</summary>
-    public double Spread { get => Model.Spread; set => Stelle(() => Model.Spread = P(value)); }
+    public double Spread { get => Model.Spread; set => Stelle(() => Model.Spread = Prozent(value)); }
 
     /// <summary>Where a one-shot effect starts, in percent.</summary>
-    public double From { get => Model.From; set => Stelle(() => Model.From = P(value)); }
+    public double From { get => Model.From; set => Stelle(() => Model.From = Prozent(value)); }
 
     /// <summary>Where it ends, in percent.</summary>
-    public double To { get => Model.To; set => Stelle(() => Model.To = P(value)); }
+    public double To { get => Model.To; set => Stelle(() => Model.To = Prozent(value)); }
 
     // Seconds are rounded to a tenth where the slider gets one, so what the page reports back is
     // what is kept - the same the channel fields give for whole percentages.
@@ -187,7 +187,7 @@ public sealed class DmxEffectItem : DmxZeile
     public double Gap { get => Model.Gap; set => Stelle(() => Model.Gap = Math.Clamp(Math.Round(value), 0, 5000)); }
 
     /// <summary>How far a hit's first step reaches past the level under it.</summary>
-    public double Peak { get => Model.Peak; set => Stelle(() => Model.Peak = P(value)); }
+    public double Peak { get => Model.Peak; set => Stelle(() => Model.Peak = Prozent(value)); }
 
     /// <summary>Whether its own level is added on top of everything below it - see Model.IgnoreLevel.</summary>
     public bool IgnoreLevel { get => Model.IgnoreLevel; set => Stelle(() => Model.IgnoreLevel = value); }
@@ -199,7 +199,7 @@ public sealed class DmxEffectItem : DmxZeile
     public double Contrast { get => Model.Contrast; set => Stelle(() => Model.Contrast = Math.Clamp(Math.Round(value, 1), 0.2, 5)); }
 
     /// <summary>How much a group mate's noise agrees, 0 (independent) to 100 (identical), in percent.</summary>
-    public double SyncPercent { get => Math.Round(Model.Sync * 100); set => Stelle(() => Model.Sync = P(value) / 100); }
+    public double SyncPercent { get => Math.Round(Model.Sync * 100); set => Stelle(() => Model.Sync = Prozent(value) / 100); }
 
     /// <summary>Full blackouts per minute - 0 disables dropouts outright.</summary>
     public double DropoutsPerMinute { get => Model.DropoutsPerMinute; set => Stelle(() => Model.DropoutsPerMinute = Math.Clamp(Math.Round(value), 0, 300)); }
@@ -209,7 +209,7 @@ public sealed class DmxEffectItem : DmxZeile
 
     /// <summary>The fraction a dropout reaches - 0 none at all, 100 an outright
     /// blackout, see Model.DropoutLevel.</summary>
-    public double DropoutLevel { get => Model.DropoutLevel; set => Stelle(() => Model.DropoutLevel = P(value)); }
+    public double DropoutLevel { get => Model.DropoutLevel; set => Stelle(() => Model.DropoutLevel = Prozent(value)); }
 
     /// <summary>A flash's rate, and the share of its interval that is lit.</summary>
     public double StrobeRate { get => Model.StrobeRate; set => Stelle(() => Model.StrobeRate = Math.Clamp(Math.Round(value, 1), 0.1, 25)); }
