@@ -61,31 +61,31 @@ public sealed class FelderConverter : IMultiValueConverter
 public sealed class Feld : INotifyPropertyChanged
 {
     private readonly object _model;
-    private readonly PropertyInfo _p;
+    private readonly PropertyInfo _eigenschaft;
     private readonly Action<string> _merken;
     private readonly Action _geaendert;
 
     public Feld(object model, PropertyInfo p, Action<string> merken, Action geaendert)
     {
-        _model = model; _p = p; _merken = merken; _geaendert = geaendert;
+        _model = model; _eigenschaft = p; _merken = merken; _geaendert = geaendert;
     }
 
     /// <summary>"ChapterName" wird "Chapter name".</summary>
-    public string Label => string.Concat(_p.Name.Select((c, i) => i > 0 && char.IsUpper(c) ? " " + char.ToLower(c) : c.ToString()));
+    public string Label => string.Concat(_eigenschaft.Name.Select((c, i) => i > 0 && char.IsUpper(c) ? " " + char.ToLower(c) : c.ToString()));
 
-    public bool IsBool => _p.PropertyType == typeof(bool);
-    public bool IsEnum => _p.PropertyType.IsEnum;
+    public bool IsBool => _eigenschaft.PropertyType == typeof(bool);
+    public bool IsEnum => _eigenschaft.PropertyType.IsEnum;
     public bool IsText => !IsBool && !IsEnum;
     public bool IsFreiText => IsText && Vorschlaege == null && !IsMerkerwert;
     public bool HatVorschlaege => IsText && Vorschlaege != null;
 
     /// <summary>Der Wert eines Merkers: die Seite zeigt ihn, wie die Art des Merkers es verlangt.</summary>
-    public bool IsMerkerwert => _p.Name == "Value" && _model is SetVariableAction or VariableCondition or VariableTrigger;
+    public bool IsMerkerwert => _eigenschaft.Name == "Value" && _model is SetVariableAction or VariableCondition or VariableTrigger;
 
     /// <summary>Das Modell; sein Merker (<c>Variable</c>) meldet, wenn er wechselt.</summary>
     public object Model => _model;
 
-    public Array? Choices => IsEnum ? Enum.GetValues(_p.PropertyType) : null;
+    public Array? Choices => IsEnum ? Enum.GetValues(_eigenschaft.PropertyType) : null;
 
     /// <summary>Bekannte Namen zum Wählen; frei tippen bleibt möglich.</summary>
     public IEnumerable<string>? Vorschlaege
@@ -93,7 +93,7 @@ public sealed class Feld : INotifyPropertyChanged
         get
         {
             var l = PickLists.Current;
-            return _p.Name switch
+            return _eigenschaft.Name switch
             {
                 "Marker" or "Variable" => l.VariableNames,
                 "ChapterName" => l.Chapters,
@@ -115,15 +115,15 @@ public sealed class Feld : INotifyPropertyChanged
 
     public string Text
     {
-        get => System.Convert.ToString(_p.GetValue(_model), CultureInfo.InvariantCulture) ?? string.Empty;
+        get => System.Convert.ToString(_eigenschaft.GetValue(_model), CultureInfo.InvariantCulture) ?? string.Empty;
         set
         {
             object? neu = value ?? string.Empty;
-            if (_p.PropertyType != typeof(string))
+            if (_eigenschaft.PropertyType != typeof(string))
             {
                 // Eine Zahl, die sich nicht lesen lässt, ändert nichts; das Feld zeigt wieder den Wert.
                 if (!VariableDefinition.TryParseNumber(value, out var zahl)) { Melde(); return; }
-                neu = _p.PropertyType == typeof(int) ? (int)Math.Round(zahl) : zahl;
+                neu = _eigenschaft.PropertyType == typeof(int) ? (int)Math.Round(zahl) : zahl;
             }
             Setzen(neu);
         }
@@ -131,21 +131,21 @@ public sealed class Feld : INotifyPropertyChanged
 
     public bool An
     {
-        get => IsBool && (bool)_p.GetValue(_model)!;
+        get => IsBool && (bool)_eigenschaft.GetValue(_model)!;
         set => Setzen(value);
     }
 
     public object? Wahl
     {
-        get => IsEnum ? _p.GetValue(_model) : null;
+        get => IsEnum ? _eigenschaft.GetValue(_model) : null;
         set { if (value != null) Setzen(value); }
     }
 
     private void Setzen(object neu)
     {
-        if (Equals(_p.GetValue(_model), neu)) return;
+        if (Equals(_eigenschaft.GetValue(_model), neu)) return;
         _merken("Changed " + Label.ToLowerInvariant());
-        _p.SetValue(_model, neu);
+        _eigenschaft.SetValue(_model, neu);
         _geaendert();
         Melde(nameof(Text)); Melde(nameof(An)); Melde(nameof(Wahl));
     }
