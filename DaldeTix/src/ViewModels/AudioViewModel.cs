@@ -190,20 +190,20 @@ public sealed class AudioViewModel : INotifyPropertyChanged
             }
 
             // Erst ueber die Kennung, dann ueber den Namen.
-            var aus = Devices.FirstOrDefault(d => d.Id == einstellung.DeviceId)
+            var gewaehlt = Devices.FirstOrDefault(d => d.Id == einstellung.DeviceId)
                 ?? (string.IsNullOrEmpty(einstellung.DeviceId)
                     ? Devices[0]
                     : Devices.FirstOrDefault(d => d.Name.Length > 0 && string.Equals(d.Name, einstellung.DeviceName, StringComparison.OrdinalIgnoreCase)));
 
-            if (aus is null)
+            if (gewaehlt is null)
             {
                 // Das Geraet steht nicht in der Liste. Die Wahl von vorher faellt so nicht still
                 // auf die Standardkarte zurueck; sichtbar bleibt, dass sie fehlt.
-                aus = new AudioDeviceOption(einstellung.DeviceId, einstellung.DeviceName, einstellung.DeviceName + " (not connected)");
-                Devices.Add(aus);
+                gewaehlt = new AudioDeviceOption(einstellung.DeviceId, einstellung.DeviceName, einstellung.DeviceName + " (not connected)");
+                Devices.Add(gewaehlt);
             }
 
-            _device = aus;
+            _device = gewaehlt;
             // An unknown stored channel count falls back to "Don't check".
             _expected = ExpectedChoices.FirstOrDefault(c => c.Channels == einstellung.ExpectedChannels) ?? ExpectedChoices[0];
             Melden(nameof(SelectedDevice));
