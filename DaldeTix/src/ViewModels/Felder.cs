@@ -123,7 +123,7 @@ public sealed class Feld : INotifyPropertyChanged
             {
                 // Eine Zahl, die sich nicht lesen lässt, ändert nichts; das Feld zeigt wieder den Wert.
                 if (!VariableDefinition.TryParseNumber(value, out var zahl)) { Melde(); return; }
-                neu = _eigenschaft.PropertyType == typeof(int) ? (int)Math.Round(zahl) : zahl;
+                neu = _eigenschaft.PropertyType == typeof(int) ? (object)(int)Math.Round(zahl) : zahl;
             }
             Setzen(neu);
         }
