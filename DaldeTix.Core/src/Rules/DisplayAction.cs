@@ -35,7 +35,7 @@ public sealed class DisplayAction : RuleAction
     /// announces, and the sound a local video carries. 0–100.</summary>
     public double Volume { get; set; } = 100;
 
-    /// <summary>Where a video's sound plays from. <see cref="DisplaySoundTarget.Display"/>
+    /// <summary>Where a video's sound plays from. <see cref="DisplaySoundTarget.OnDisplay"/>
     /// plays it on the display's own speaker. <see cref="DisplaySoundTarget.Local"/>
     /// plays it from this control computer instead: the video shows on the display muted,
     /// while DaldeTix plays its sound. One audible source, never both.</summary>
