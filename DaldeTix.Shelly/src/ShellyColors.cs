@@ -28,7 +28,7 @@ public static class ShellyColors
 
         // uint.TryParse checks all the digits first, so the int.Parse calls in Teil cannot fail
         // here.
-        if (hex.Length is 6 or 8 && uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out _))
+        if (hex.Length is 6 or 8 && uint.TryParse(hex, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out _))
         {
             farbe = new ShellyRgbw(Teil(0), Teil(2), Teil(4), hex.Length == 8 ? Teil(6) : 0);
             return true;

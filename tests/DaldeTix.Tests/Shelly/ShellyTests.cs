@@ -199,14 +199,15 @@ public sealed class ShellyTests
         engine.Send(new ShellyCommand("Lamp", "switch:7", ShellyCommandKind.On));
         engine.Send(new ShellyCommand("Lamp", "cover:0", ShellyCommandKind.On));
         engine.Send(new ShellyCommand("Lamp", "rgb:0", ShellyCommandKind.Color, Color: "no colour"));
+        engine.Send(new ShellyCommand("Lamp", "rgb:0", ShellyCommandKind.Color, Color: "#  ff80"));
         engine.Send(new ShellyCommand("Lamp", "switch:0", ShellyCommandKind.On));
         await WaitUntil(() => stub.Outputs["switch:0"].On, "the valid command");
 
         Assert.Equal(["/rpc/Switch.Set?id=0&on=true"], stub.Requests.Where(r => r.Contains(".Set")));
-        Assert.Equal(4, log.Lines.Count);
+        Assert.Equal(5, log.Lines.Count);
         Assert.Contains(log.Lines, l => l.Contains("\"Nobody\" does not exist"));
         Assert.Contains(log.Lines, l => l.Contains("has no output 8"));
         Assert.Contains(log.Lines, l => l.Contains("has no cover 1"));
-        Assert.Contains(log.Lines, l => l.Contains("is not a colour"));
+        Assert.Equal(2, log.Lines.Count(l => l.Contains("is not a colour")));
     }
 }
